@@ -1,0 +1,376 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class MyAnalyticsWebManager : MonoBehaviour
+{
+    public static bool checkedForUpdate;
+    public static MyAnalyticsWebManager instance;
+
+    public GameObject forceUpdatePanel;
+
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            DontDestroyOnLoad(gameObject);
+            instance = this;
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    #region USER
+
+    public void createNewPlayerInServer(bool isPlayerCreatedInLocalBefore, MyAnalyticsPlayer player)
+    {
+        var url = "http://game-server.example/new-player?device-id=" + SystemInfo.deviceUniqueIdentifier + "&coins=" +
+                  81 + "&version=" + Application.version + "&deviceModel="+player.deviceModel;
+        if (isPlayerCreatedInLocalBefore)
+            url += "&noNetworkAtFirstRun=1";
+
+        WWW www = new WWW(url);
+        StartCoroutine(createNewPlayerInServerIE(isPlayerCreatedInLocalBefore, www, player));
+    }
+
+    private IEnumerator createNewPlayerInServerIE(bool isPlayerCreatedInLocalBefore, WWW www,MyAnalyticsPlayer player)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            if (!www.text.Equals(string.Empty))
+            {
+                MyAnalyticsPlayer temp = JsonUtility.FromJson<MyAnalyticsPlayer>(www.text);
+                player.id = temp.id;
+                player.group = temp.group;
+                GetComponent<MyAnalyticsManager>().Player = player;
+
+                InviteCodeHelperClass iHelper = JsonUtility.FromJson<InviteCodeHelperClass>(www.text);
+                GetComponent<MyAnalyticsManager>().setInviteCode(iHelper.inviteCode);
+            }
+        }
+        else
+        {
+            if (!isPlayerCreatedInLocalBefore)
+            {
+                //no network connection
+                MyAnalyticsPlayer localPlayer = new MyAnalyticsPlayer();
+                localPlayer.id = "local" + UnityEngine.Random.Range(1, 100000);
+                localPlayer.group = "ungrouped";
+                localPlayer.deviceName = SystemInfo.deviceName;
+                localPlayer.deviceModel = SystemInfo.deviceModel;
+                GetComponent<MyAnalyticsManager>().setInviteCode("local");
+                GetComponent<MyAnalyticsManager>().Player = localPlayer;
+                Debug.Log("local player created");
+            }
+        }
+        EconomyInitializer.instance.initializeEconomy();
+    }
+
+    #endregion
+
+    #region HINT USE
+
+    public void sendHintUseToServer(MyAnalyticsHintUse hintUse)
+    {
+        MyAnalyticsManager.instance.removeHintUse(hintUse);
+    }
+
+    private IEnumerator sendHintUseToServerIE(WWW www, MyAnalyticsHintUse hintUse)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            MyAnalyticsManager.instance.removeHintUse(hintUse);
+        }
+        else
+        {
+            print(www.error + "\nfailed to send hint use");
+        }
+    }
+
+    #endregion
+
+    #region PURCHASE
+
+    public void sendPurchaseToServer(MyAnalyticsPurchase purchase)
+    {
+        MyAnalyticsManager.instance.removePurchase(purchase);
+    }
+
+    private IEnumerator sendPurchaseToServerIE(WWW www, MyAnalyticsPurchase purchase)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            MyAnalyticsManager.instance.removePurchase(purchase);
+        }
+        else
+        {
+            print("failed to send purchase");
+        }
+    }
+
+    #endregion
+
+    #region MONEY
+
+    public void updatePlayerCoinsInServer(string userId, int coins, string deviceName, string deviceModel,
+        int currentPack, int currentLevel, int currentLevelCode)
+    {
+        WWW www = new WWW("http://game-server.example/update-player-coins?user-id=" + userId + "&coins=" + coins +
+                          "&version=" + Application.version + "&deviceName=" + deviceName + "&deviceModel=" +
+                          deviceModel + "&currentPack=" + currentPack + "&currentLevel=" + currentLevel +
+                          "&currentLevelCode=" + currentLevelCode);
+        StartCoroutine(updatePlayerCoinsInServerIE(www));
+    }
+
+    private IEnumerator updatePlayerCoinsInServerIE(WWW www)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            print("successfully updated player coins");
+        }
+        else
+        {
+            print("failed to update player coins");
+        }
+    }
+
+    #endregion
+
+    #region FIREBASE
+
+    public void setPlayerFirebaseTokenInServer(string token, string userId)
+    {
+        WWW www = new WWW("http://game-server.example/set-player-firebase-token?userId=" + userId + "&firebaseToken=" +
+                          token);
+        StartCoroutine(setPlayerFirebaseTokenInServerIE(www));
+    }
+
+    private IEnumerator setPlayerFirebaseTokenInServerIE(WWW www)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            print("successfully set firebaseToken");
+        }
+        else
+        {
+            print("failed to set firebaseToken");
+        }
+    }
+
+    private static int getSDKInt()
+    {
+        if (Application.isEditor) return 0;
+
+        using (var version = new AndroidJavaClass("android.os.Build$VERSION"))
+        {
+            return version.GetStatic<int>("SDK_INT");
+        }
+    }
+    #endregion
+
+    #region ERROR
+
+    public void sendErrorReportToServer(string text, string userId)
+    {
+        WWW www = new WWW("http://game-server.example/send-error?errorText=" + text + "&version=" + Application.version +
+                          "&userId=" + userId+"&osApi="+getSDKInt());
+        StartCoroutine(sendErrorReportToServerIE(www));
+    }
+
+    private IEnumerator sendErrorReportToServerIE(WWW www)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            print("successfully sent error");
+        }
+        else
+        {
+            print("failed to send error");
+        }
+    }
+    #endregion
+
+    #region FORCE UPDATE
+
+    public void sendCheckForForceUpdate(string marketName)
+    {
+       checkedForUpdate = true;
+       if (RetentionManager.retentionSent)
+       {
+           SceneManager.LoadScene(1);
+       }
+    }
+    private IEnumerator sendCheckForForceUpdateIE(WWW www)
+    {
+        yield return www;
+        FindObjectOfType<ProgressbarScript>().setProgress(7);
+        checkedForUpdate = true;
+        if (www.error == null)
+        {
+            if (www.text == "-1")
+            {
+                if (RetentionManager.retentionSent)
+                {
+                    SceneManager.LoadScene(1);
+                }
+            }
+            else
+            {
+                Constants.marketURL = www.text;
+                forceUpdatePanel.SetActive(true);
+            }
+            print("successfully checkedUpdate");
+        }
+        else
+        {
+            print("failed to check for update");
+            if (RetentionManager.retentionSent)
+            {
+                SceneManager.LoadScene(1);
+            }
+        }
+    }
+    #endregion
+
+    #region LEVEL ANALYTICS
+
+    internal void sendLevelsTimesStartedOrSolved(int currentLevelCode, string url)
+    {
+        //url is either http://game-server.example/level-started or http://game-server.example/level-solved
+        WWW www = new WWW(url + "?levelCode=" + currentLevelCode + "&userId=" +
+                          MyAnalyticsManager.instance.Player.id + "&version=" + Application.version);
+        StartCoroutine(sendLevelsTimesStartedIE(www, url, currentLevelCode));
+    }
+
+    private IEnumerator sendLevelsTimesStartedIE(WWW www, string url, int levelCode)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            if (url.Equals("http://game-server.example/level-started"))
+            {
+                MyAnalyticsManager.instance.removeTimesStarted(levelCode);
+                print("successfully increased times started");
+            }
+            else if (url.Equals("http://game-server.example/level-solved"))
+            {
+                MyAnalyticsManager.instance.removeTimesSolved(levelCode);
+                print("successfully increased times solved");
+            }
+        }
+        else
+        {
+            print("failed to increase level analytics!");
+        }
+    }
+
+    #endregion
+
+    #region PURCHASE CHECK
+
+    public void sendCheckPurchaseToken(string token, int price, int amount, string resourceItemType, string itemId,
+        string userId)
+    {
+        WWW www = new WWW("http://game-server.example/validate-purchase?token=" + token + "&itemId=" + itemId +
+                          "&purchasePrice=" + price + "&amount=" + amount + "&userId=" + userId + "&version=" +
+                          Application.version);
+
+        StartCoroutine(sendCheckPurchaseTokenIE(www, price, amount, resourceItemType, token, itemId));
+    }
+
+    private IEnumerator sendCheckPurchaseTokenIE(WWW www, int price, int amount, string resourceItemType, string token,
+        string itemId)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            if (www.text != "-1")
+            {
+                DaldezaPurchaseHelper.instance.consume(itemId, token);
+            }
+            else
+            {
+                MyAnalyticsManager.instance.sendHackReport("tried to hack!");
+            }
+        }
+        else
+        {
+            MyAnalyticsManager.instance.sendErrorReport("failed to check purchase\n" + www.error);
+        }
+    }
+
+    #endregion
+
+    internal void sendCheckPurchaseToken(string token, int price, string itemId)
+    {
+        WWW www = new WWW("http://game-server.example/validate-purchase?token=" + token + "&itemId=" + itemId);
+
+        StartCoroutine(sendCheckPurchaseTokenIE(www, price, token, itemId));
+    }
+
+    private IEnumerator sendCheckPurchaseTokenIE(WWW www, int price, string token, string itemId)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            if (www.text != "-1")
+            {
+                DaldezaPurchaseHelper.instance.consume(itemId, token);
+            }
+            else
+            {
+                MyAnalyticsManager.instance.sendHackReport("tried to hack!");
+            }
+        }
+        else
+        {
+            MyAnalyticsManager.instance.sendErrorReport("failed to check purchase\n" + www.error);
+        }
+    }
+
+    internal void increaseShopOpened(MyAnalyticsShopOpened shopOpened)
+    {
+        var jo = JsonUtility.ToJson(shopOpened);
+        UTF8Encoding encoding = new UTF8Encoding();
+        Dictionary<string, string> postHeader = new Dictionary<string, string>();
+        postHeader.Add("Content-Type", "application/json");
+        var www = new WWW("http://game-server.example/shop-opened",encoding.GetBytes(jo),postHeader);
+        StartCoroutine(increaseShopOpenedIE(www, shopOpened));
+    }
+
+    private IEnumerator increaseShopOpenedIE(WWW www, MyAnalyticsShopOpened shopOpened)
+    {
+        yield return www;
+
+        if (www.error == null)
+        {
+            MyAnalyticsManager.instance.removeShopOpened(shopOpened);
+            print("successfully sent shop opened!");
+        }
+        else
+        {
+            print(www.error + "\nfailed to send shop opened");
+        }
+    }
+}

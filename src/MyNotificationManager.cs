@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class MyNotificationManager : MonoBehaviour
+{
+
+    public static MyNotificationManager instance;
+
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            DontDestroyOnLoad(gameObject);
+            instance = this;
+        }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    // Use this for initialization
+    private void Start()
+    {
+        initializeNotifs();
+    }
+
+    #region video hint notification
+
+    public void createVideoHintNotif(System.TimeSpan t)
+    {
+        
+    }
+
+    #endregion
+
+    private void initializeNotifs()
+    {
+        LocalNotification.ClearNotifications();
+        createNotifForDayAndWeek();
+    }
+
+    private void createNotifForDayAndWeek()
+    {
+        System.TimeSpan oneMonth = new System.TimeSpan(1, 0, 0, 0);
+        System.TimeSpan oneYear = new System.TimeSpan(7, 0, 0, 0);
+
+        LocalNotification.SendNotification(oneMonth, "سرنخ", "پازلا منتظرن، بیا حلشون کن!", Color.black, true,
+            false, true, "app_icon");
+    }
+}

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class VideoHint : Hint {
+
+    private int timesUsed;
+
+    public VideoHint(Answer answer, List<HintBlockGroup> hintBlockGroupList) {
+        Answer = answer;
+        HintBlockGroupList = hintBlockGroupList;
+    }
+
+    public int TimesUsed {
+        get {
+            return timesUsed;
+        }
+
+        set {
+            timesUsed = value;
+        }
+    }
+
+    public override bool canUseHint() {
+        bool isAnyBlockGroupLeft = true;
+        foreach (HintBlockGroup item in HintBlockGroupList) {
+            if (item.Show == false) {
+                isAnyBlockGroupLeft = false;
+                break;
+            }
+        }
+
+        if (isAnyBlockGroupLeft)
+            return false;
+        else
+            return true;
+    }
+
+    public override void useHint() {
+
+        TimesUsed++;
+        for (int i = 0; i < TimesUsed; i++) {
+            HintBlockGroupList[i].Show = true;
+        }
+
+    }
+
+    public override void useCoinHintInsteadOfVideo() {
+        TimesUsed++;
+        for (int i = 0; i < TimesUsed; i++) {
+            HintBlockGroupList[i].Show = true;
+        }
+    }
+}
