@@ -78,7 +78,7 @@ public class GameData : MonoBehaviour {
 	}
 
 	public void initializePacksAndLevelsInfo(){
-		SyreriaGame game = LevelsRepo.instance.currentGame;
+		SarenakhGame game = LevelsRepo.instance.currentGame;
 		foreach(Pack gamePack in game.packs){
 			if (playerData.packsAndLevelsInfo == null) {
 				playerData.packsAndLevelsInfo = new List<PackForSaving> ();

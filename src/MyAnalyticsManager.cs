@@ -391,7 +391,7 @@ public class MyAnalyticsManager : MonoBehaviour {
         }
         levelsAnalyticsList.levelsCodeStarted.Add(GameManager.instance.getCurrentLevelCode());
         saveLevelAnalytics();
-        MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(GameManager.instance.getCurrentLevelCode(),"http://analytics.example/level-started");
+        MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(GameManager.instance.getCurrentLevelCode(),Constants.addLevelStardedURL);
     }
 
         public void removeTimesSolved(int levelCode)
@@ -410,7 +410,7 @@ public class MyAnalyticsManager : MonoBehaviour {
         }
         levelsAnalyticsList.levelsCodeSolved.Add(GameManager.instance.getCurrentLevelCode());
         saveLevelAnalytics();
-        MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(GameManager.instance.getCurrentLevelCode(),"http://analytics.example/level-solved");
+        MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(GameManager.instance.getCurrentLevelCode(),Constants.addLevelSolvedURL);
     }
 
     private void sendNotSentLevelsAnalytics()
@@ -418,11 +418,11 @@ public class MyAnalyticsManager : MonoBehaviour {
         loadLevelAnalytics();
         foreach(int t in levelsAnalyticsList.levelsCodeStarted)
         {
-            MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(t,"http://analytics.example/level-started");
+            MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(t,Constants.addLevelStardedURL);
         }
         foreach(int t in levelsAnalyticsList.levelsCodeSolved)
         {
-            MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(t,"http://analytics.example/level-solved");
+            MyAnalyticsWebManager.instance.sendLevelsTimesStartedOrSolved(t,Constants.addLevelSolvedURL);
 
         }
     }

@@ -254,7 +254,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     internal void sendLevelsTimesStartedOrSolved(int currentLevelCode, string url)
     {
-        //url is either http://game-server.example/level-started or http://game-server.example/level-solved
+        //url is either Constants.addLevelStardedURL or Constants.addLevelSolvedURL
         WWW www = new WWW(url + "?levelCode=" + currentLevelCode + "&userId=" +
                           MyAnalyticsManager.instance.Player.id + "&version=" + Application.version);
         StartCoroutine(sendLevelsTimesStartedIE(www, url, currentLevelCode));
@@ -266,12 +266,12 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
         if (www.error == null)
         {
-            if (url.Equals("http://game-server.example/level-started"))
+            if (url.Equals(Constants.addLevelStardedURL))
             {
                 MyAnalyticsManager.instance.removeTimesStarted(levelCode);
                 print("successfully increased times started");
             }
-            else if (url.Equals("http://game-server.example/level-solved"))
+            else if (url.Equals(Constants.addLevelSolvedURL))
             {
                 MyAnalyticsManager.instance.removeTimesSolved(levelCode);
                 print("successfully increased times solved");

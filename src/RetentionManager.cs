@@ -33,6 +33,7 @@ public class RetentionManager: MonoBehaviour {
 
     void Start() {
 
+        loadNotSentRetentions();
     }
 
     /// <summary>

@@ -1,0 +1,5 @@
+public enum LevelState {
+    LOCKED,
+    OPEN,
+    SOLVED
+}

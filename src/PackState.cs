@@ -1,0 +1,8 @@
+public enum PackState {
+    OPEN,
+    LOCKED,
+    PURCHASABLE,
+    REAL_MONEY,
+    COMPLETED,
+    AVAILABLE
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+[System.Serializable]
+public class VideoHintUse {
+    public List<EachUse> eachUses = new List<EachUse>();
+}
