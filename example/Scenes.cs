@@ -264,7 +264,7 @@ namespace Example
             ui.backgroundForDailyHintsBox = Sprite("HintsBackgroundDaily");
             ui.backgroundForDailyPauseMenu = Sprite("PauseMenuBackgroundDaily");
 
-            ui.hintButtonTutorial = Panel("HintButtonTutorial", canvasT);
+            ui.hintButtonTutorial = Panel("HintButtonTutorialPanel", canvasT);
             Rtl("HintButtonTutorialText", ui.hintButtonTutorial.transform, "اگر گیر کردی از راهنما کمک بگیر.");
             ui.wrongPlacementPanelTut = Panel("WrongPlacementPanelTut", canvasT);
             Rtl("WrongPlacementText", ui.wrongPlacementPanelTut.transform, "این تکه اینجا جا نمی‌شود.");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Example;
@@ -53,6 +54,39 @@ public abstract class GameTest : IDisposable
         Boot();
         Assert.Equal(Constants.scene_menu, Scene);
     }
+
+    // From the menu: Continue to the last level, then open its clue card so the pieces are built.
+    protected void PlayFromMenu()
+    {
+        Click("ContinueButton");
+        Assert.Equal(Constants.scene_gamePlay, Scene);
+        Click("CluePreviewButton");
+    }
+
+    // The drags (blockCode to cell) that solve each bundled level and the served daily level.
+    static readonly Dictionary<int, (int block, int x, int y)[]> solutions = new Dictionary<int, (int, int, int)[]>
+    {
+        [0] = new[] { (3, -2, 0), (4, -2, -1), (5, -2, -2) },
+        [1] = new[] { (2, 0, 0), (1, 1, 0), (3, 0, -1) },
+        [2] = new[] { (3, -1, 0), (4, 1, -1) },
+        [3] = new[] { (1, 1, 0), (4, 0, -1) },
+        [4] = new[] { (3, -1, 0), (4, 1, -1) },
+        [9001] = new[] { (2, -1, 0), (1, 0, 0), (4, -2, -1) },
+    };
+
+    protected static void Solve()
+    {
+        foreach (var (block, x, y) in solutions[GameManager.instance.getCurrentLevelCode()]) Drag(block, x, y);
+    }
+
+    protected static void Drag(int block, int x, int y)
+    {
+        Assert.True(Commands.Drag(block, x, y), "no block " + block);
+        Settle(1);
+    }
+
+    protected static Vector2 Cell(int block) => Commands.FindBlock(block).alphabetBlock.position;
+    protected static int Group(int block) => Commands.FindBlock(block).alphabetBlock.attachCode;
 
     protected static int Scene => SceneManager.GetActiveScene().buildIndex;
     protected static void Settle(float seconds = 2) => Commands.Settle(seconds);
