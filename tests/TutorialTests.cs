@@ -1,5 +1,6 @@
 using System.Net.Http;
 using System.Linq;
+using System.Threading.Tasks;
 using Example;
 using GameAnalyticsSDK;
 using UnityEngine;
@@ -41,9 +42,9 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void AFriendsInviteCodeGivesCoinsOnceAndEveryOtherAnswerTellsWhy()
+    public async Task AFriendsInviteCodeGivesCoinsOnceAndEveryOtherAnswerTellsWhy()
     {
-        string friendCode = new HttpClient().GetStringAsync(server.Url + "/new-player").Result.Split('"')[11];
+        string friendCode = (await new HttpClient().GetStringAsync(server.Url + "/new-player")).Split('"')[11];
         Boot();
         var invitation = Object.FindObjectOfType<RequestForInvitationPrizeManager>();
         string Submit(string code)
