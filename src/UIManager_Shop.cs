@@ -141,7 +141,7 @@ public class UIManager_Shop : MonoBehaviour
     public void doubleCoinClicked()
     {
         GameManager.instance.getStoreInstance().buyCoinPack(EconomyInitializer.instance.currentShop.doubleCoin.bazaarId,
-            "coin|" + EconomyInitializer.instance.currentShop.doubleCoin.price + "|" + Constants.resourceItemTypeDoublePrize + "|0");
+            "coin|" + EconomyInitializer.instance.currentShop.doubleCoin.price + "|buy_double_prize|0");
     }
 
     public void openGiftPanel()

@@ -30,6 +30,15 @@ public class ShopTests : GameTest
         Assert.True(Shown("PurchaseSuccessPanel"));
         Assert.Equal("100 سکه اضافه شد!", box.GetChild(2).GetComponent<RtlText>().text);
         Assert.Same(DaldezaPurchaseHelper.instance.coinPackSprites[0], box.GetChild(1).GetComponent<Image>().sprite);
+
+        // The double coin's payload carries the four fields the purchase helper reads.
+        Click("PurchaseSuccessOkButton");
+        BazaarIAB.testMakeNextPurchasePaid("token2");
+        Click("DoubleCoin");
+        DaldezaPurchaseHelper.instance.consume("double_coin_1", "token2");
+        Settle();
+        Assert.True(Shown("PurchaseSuccessPanel"));
+        Assert.Equal(181, Coins);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+// Runs the game-server stand-in alone: dotnet run --project stubs/GameServer -- --port 5080 [--data DIR].
 using System;
 using System.Threading;
 
