@@ -112,7 +112,10 @@ public class GameManager : MonoBehaviour {
                 currentPack++;
             }
 
-            GameData.instance.setCurrentLevel(game.packs[currentPack].levels[levelCounter].levelCode);
+            // After the last pack there is no level to point at; the pack index past the end is saved.
+            if (currentPack < game.packs.Count) {
+                GameData.instance.setCurrentLevel(game.packs[currentPack].levels[levelCounter].levelCode);
+            }
             GameData.instance.setCurrentPack(currentPack);
             saveLastLevel();
         }

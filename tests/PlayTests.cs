@@ -75,7 +75,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void AfterAPacksLastLevelTheMenuTellsWhatTheNextPackNeeds()
+    public void AfterAPacksLastLevelTheMenuTellsWhatTheNextPackNeedsOrThatMoreAreComing()
     {
         BootToMenu();
         LastLevelManager.instance.saveLastPackAndLevelCounter(1, 1);
@@ -88,6 +88,20 @@ public class PlayTests : GameTest
         Settle(3);
         Assert.Equal(Constants.scene_menu, Scene);
         Assert.True(Object.FindObjectOfType<UiManager_PackSelection>().nextPackIsPurchasablePanel.activeSelf);
+
+        // After the last pack: the coming-soon notice, and Continue has nothing left to resume.
+        GameManager.instance.getStoreInstance().puzzlePackSuccessfullyBought("puzzle_pack_3");
+        LastLevelManager.instance.saveLastPackAndLevelCounter(3, 1);
+        Restart();
+        Boot();
+        PlayFromMenu();
+        Solve();
+        Click("NextLevelButton");
+        Settle(3);
+        Assert.True(Shown("ComingSoonOkButton"));
+        Click("ComingSoonOkButton");
+        Click("ContinueButton");
+        Assert.Equal(Constants.scene_menu, Scene);
     }
 
     [Fact]
