@@ -80,7 +80,9 @@ namespace Example
             var music = musicGo.AddComponent<MusicManager>();
             music.gamePlayClip = Clip("GamePlayMusic");
             music.mainMenuClip = Clip("MainMenuMusic");
-            musicGo.AddComponent<AudioSource>().clip = music.mainMenuClip;
+            var musicSource = musicGo.AddComponent<AudioSource>();
+            musicSource.clip = music.mainMenuClip;
+            musicSource.playOnAwake = true;
 
             Single<SettingManager>("SettingManager");
 

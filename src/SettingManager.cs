@@ -6,6 +6,7 @@ using UnityEngine;
 public class SettingManager : MonoBehaviour {
 
     public static SettingManager instance;
+    private bool musicSwitchApplied;
 
     void Awake() {
         if (instance == null) {
@@ -13,6 +14,16 @@ public class SettingManager : MonoBehaviour {
             instance = this;
         } else if (instance != this) {
             Destroy(gameObject);
+        }
+    }
+
+    /// <summary>
+    /// The music already playing follows the saved switch as soon as the player data is loaded.
+    /// </summary>
+    void Update() {
+        if (!musicSwitchApplied && GameData.instance != null) {
+            MusicManager.instance.muteOrUnmuteMusic(!getMusic());
+            musicSwitchApplied = true;
         }
     }
 

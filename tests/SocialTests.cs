@@ -36,6 +36,8 @@ public class SocialTests : GameTest
         Assert.False(GameData.instance.PlayerData.music);
         Assert.False(GameData.instance.PlayerData.sounds);
         Assert.Same(Menu.musicOffSprite, Menu.musicImage.sprite);
+        Assert.True(Music.isPlaying);
+        Assert.True(Music.mute);
         Click("ContinueButton");
         Assert.Equal(Constants.scene_gamePlay, Scene);
         Assert.Same(MusicManager.instance.gamePlayClip, Music.clip);

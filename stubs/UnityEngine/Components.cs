@@ -52,6 +52,7 @@ namespace UnityEngine
         public bool mute;
         public float volume = 1f;
         public bool isPlaying;
+        public bool playOnAwake;
         public int playCount;
         public void Play() { isPlaying = true; playCount++; }
         public void Stop() => isPlaying = false;

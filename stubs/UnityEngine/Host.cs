@@ -206,6 +206,7 @@ namespace UnityEngine
                 c.live = true;
                 Send(c, "OnEnable");
                 if (c is Animator a && a.entryState != null) a.Play(a.entryState);
+                if (c is AudioSource audio && audio.playOnAwake && audio.clip != null) audio.Play();
             }
             else if (!shouldLive && c.live)
             {
