@@ -1,6 +1,4 @@
-using System.Net.Http;
 using System.Linq;
-using System.Threading.Tasks;
 using Example;
 using GameAnalyticsSDK;
 using UnityEngine;
@@ -42,9 +40,10 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public async Task AFriendsInviteCodeGivesCoinsOnceAndEveryOtherAnswerTellsWhy()
+    public void AFriendsInviteCodeGivesCoinsOnceAndEveryOtherAnswerTellsWhy()
     {
-        string friendCode = (await new HttpClient().GetStringAsync(server.Url + "/new-player")).Split('"')[11];
+        // A friend who already plays, listed in the server stand-in's players.json.
+        const string friendCode = "friend1000";
         Boot();
         var invitation = Object.FindObjectOfType<RequestForInvitationPrizeManager>();
         string Submit(string code)

@@ -53,6 +53,10 @@ namespace GameServerStandIn
         public GameServer(string dataFolder = null)
         {
             this.dataFolder = dataFolder ?? Path.Combine(AppContext.BaseDirectory, "data");
+            // Players who already play (a friend whose invite code can be used) come from players.json.
+            string seeded = ReadData("players.json");
+            if (seeded != null)
+                players.AddRange(JsonSerializer.Deserialize<List<Player>>(seeded, new JsonSerializerOptions { IncludeFields = true }));
         }
 
         public int Port { get; private set; }
@@ -161,8 +165,8 @@ namespace GameServerStandIn
 
         private string NewPlayer()
         {
-            string id = (nextId++).ToString(CultureInfo.InvariantCulture);
-            Player p = new Player { id = id, group = groups[players.Count % groups.Length], inviteCode = "inv" + id };
+            string id = nextId.ToString(CultureInfo.InvariantCulture);
+            Player p = new Player { id = id, group = groups[(nextId++ - 1001) % groups.Length], inviteCode = "inv" + id };
             players.Add(p);
             return JsonSerializer.Serialize(new Dictionary<string, string>
             {
