@@ -53,6 +53,7 @@ public class EconomyInitializer : MonoBehaviour {
 
             group = MyAnalyticsManager.instance.Player.group;
             userId = MyAnalyticsManager.instance.Player.id;
+            MyAnalyticsManager.instance.sendNotSentRecords();
         }
         // Custom dimension 01 in GameAnalytics carries the player group, or "ungrouped" when no
         // player is loaded.

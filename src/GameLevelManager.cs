@@ -83,6 +83,7 @@ public class GameLevelManager : MonoBehaviour
         {
             GameManager.instance.setIsCurrentLevelRewarded(false);
             GameAnalyticsScript.instance.levelStarted();
+            MyAnalyticsManager.instance.addLevelTimesStarted();
         }
         // The counter is reset before the colliders are set, since setBlockCollider stops once it
         // runs past the block count.
@@ -95,6 +96,7 @@ public class GameLevelManager : MonoBehaviour
         createLevelBlocks();
 
         GameAnalyticsScript.instance.levelStarted();
+        MyAnalyticsManager.instance.addLevelTimesStarted();
         collidersSet = 0;
         setBlocksColliders();
     }
@@ -611,6 +613,7 @@ public class GameLevelManager : MonoBehaviour
                     GameManager.instance.addRewardedLevel();
                     uiManagerMainSceneIns.giveCoins(EconomyInitializer.instance.currentHintPack.levelSolvePrize);
                     GameAnalyticsScript.instance.levelCompleted();
+                    MyAnalyticsManager.instance.addLevelTimesSolved();
                     GameAnalyticsScript.instance.coinRecievedOnLevelSolve(EconomyInitializer.instance.currentHintPack.levelSolvePrize);
                 }
 
@@ -701,6 +704,7 @@ public class GameLevelManager : MonoBehaviour
             GameManager.instance.addRewardedLevel();
             uiManagerMainSceneIns.giveCoins(EconomyInitializer.instance.currentHintPack.levelSolvePrize);
             GameAnalyticsScript.instance.levelCompleted();
+            MyAnalyticsManager.instance.addLevelTimesSolved();
             GameAnalyticsScript.instance.coinRecievedOnLevelSolve(EconomyInitializer.instance.currentHintPack.levelSolvePrize);
         }
 

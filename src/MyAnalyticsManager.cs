@@ -427,6 +427,17 @@ public class MyAnalyticsManager : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// Resends every record kept from earlier runs; called once the player is loaded or created.
+    /// </summary>
+    public void sendNotSentRecords()
+    {
+        sendNotSentHintUsesToServer();
+        sendNotSentPurchasesToServer();
+        sendNotSentLevelsAnalytics();
+        sendNotSentShopOpeneds();
+    }
+
     public void checkPurchaseToken(string token,int price,int amount,string resourceItemType,string itemId)
     {
         // "11" is sent as the id when no player exists yet.
@@ -487,7 +498,7 @@ public class MyAnalyticsManager : MonoBehaviour {
     {
         if(shopOpeneds==null)
         {
-            shopOpeneds=new List<MyAnalyticsShopOpened>();
+            loadShopOpeneds();
         }
         shopOpeneds.Add(shopOpened);
         saveShopOpeneds();
@@ -506,8 +517,7 @@ public class MyAnalyticsManager : MonoBehaviour {
 
     private void sendNotSentShopOpeneds()
     {
-        // shopOpeneds must have been loaded or added to first, otherwise this loop has no list to
-        // walk.
+        loadShopOpeneds();
         foreach(MyAnalyticsShopOpened so in shopOpeneds)
         {
             MyAnalyticsWebManager.instance.increaseShopOpened(so);

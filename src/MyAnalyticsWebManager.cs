@@ -80,7 +80,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     public void sendHintUseToServer(MyAnalyticsHintUse hintUse)
     {
-        MyAnalyticsManager.instance.removeHintUse(hintUse);
+        StartCoroutine(sendHintUseToServerIE(postJson(Constants.sendHintUseToServerURL, hintUse), hintUse));
     }
 
     private IEnumerator sendHintUseToServerIE(WWW www, MyAnalyticsHintUse hintUse)
@@ -103,7 +103,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     public void sendPurchaseToServer(MyAnalyticsPurchase purchase)
     {
-        MyAnalyticsManager.instance.removePurchase(purchase);
+        StartCoroutine(sendPurchaseToServerIE(postJson(Constants.sendPurchaseToServerURL, purchase), purchase));
     }
 
     private IEnumerator sendPurchaseToServerIE(WWW www, MyAnalyticsPurchase purchase)
@@ -347,6 +347,14 @@ public class MyAnalyticsWebManager : MonoBehaviour
         {
             MyAnalyticsManager.instance.sendErrorReport("failed to check purchase\n" + www.error);
         }
+    }
+
+    // A record goes to the server as JSON, posted.
+    private WWW postJson(string url, object record)
+    {
+        Dictionary<string, string> postHeader = new Dictionary<string, string>();
+        postHeader.Add("Content-Type", "application/json");
+        return new WWW(url, new UTF8Encoding().GetBytes(JsonUtility.ToJson(record)), postHeader);
     }
 
     internal void increaseShopOpened(MyAnalyticsShopOpened shopOpened)

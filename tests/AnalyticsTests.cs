@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using BazaarPlugin;
 using GameAnalyticsSDK;
 using UnityEngine;
 using UnityEngine.Hosting;
@@ -8,29 +10,77 @@ using Xunit;
 
 public class AnalyticsTests : GameTest
 {
+    static string Kept(string file) => File.ReadAllText(Path.Combine(Application.persistentDataPath, file));
+
+    static void BuyCoinPackInOpenShop(string token)
+    {
+        BazaarIAB.testMakeNextPurchasePaid(token);
+        Click("CoinPack1");
+        DaldezaPurchaseHelper.instance.consume("coin_pack_1", token);
+        Settle();
+        Click("PurchaseSuccessOkButton");
+    }
+
     [Fact]
-    public void ReportsAreKeptInTheirFilesUntilAnsweredAndErrorsAreSentAtMostTwiceARun()
+    public void LevelsPlayedAHintUseAndAPurchaseReachTheServerAndLeaveTheirFilesAndErrorsAreSentAtMostTwiceARun()
     {
         BootToMenu();
-        string levels = SavePath("levelsAnalytics.json");
-        MyAnalyticsManager.instance.addLevelTimesStarted();
-        Settle();
-        Assert.Equal(1, Reports("/level-started"));
-        Assert.Empty(JsonUtility.FromJson<LevelsAnalytics>(File.ReadAllText(levels)).levelsCodeStarted);
+        int started = Reports("/level-started");
+        Click("ShopButton");
+        BuyCoinPackInOpenShop("token1");
+        Assert.Equal("token1", JsonUtility.FromJson<MyAnalyticsPurchase>(server.Reports.Single(r => r.Path == "/purchase").Body).token);
+        Click("BackButton");
+        PlayFromMenu();
+        Click("HintButton");
+        Click("CoinHintButton");
+        Solve();
+        Assert.Equal(started + 1, Reports("/level-started"));
+        Assert.Equal(GameManager.instance.getCurrentLevelCode() - 1 + "", server.Reports.Single(r => r.Path == "/level-solved").Query["levelCode"]);
+        Assert.Contains("revealAnswer", server.Reports.Single(r => r.Path == "/hint-use").Body);
+        var levels = JsonUtility.FromJson<LevelsAnalytics>(Kept("levelsAnalytics.json"));
+        Assert.Empty(levels.levelsCodeStarted.Concat(levels.levelsCodeSolved));
+        Assert.Equal("{\"items\":[]}", Kept("myAnalyticsHintUses.json"));
+        Assert.Equal("{\"items\":[]}", Kept("myAnalyticsPurchases.json"));
 
-        Online(false);
-        MyAnalyticsManager.instance.addLevelTimesSolved();
-        Settle();
-        Assert.Equal(new[] { GameManager.instance.getCurrentLevelCode() }, JsonUtility.FromJson<LevelsAnalytics>(File.ReadAllText(levels)).levelsCodeSolved);
-
-        Online(true);
         for (int i = 0; i < 3; i++) MyAnalyticsManager.instance.sendErrorReport("error " + i);
         Settle();
-        Assert.Equal(2, Reports("/send-error"));
-
-        MyAnalyticsManager.instance.addPlayerHintUse(40, "revealAnswer");
+        Assert.Equal(2, server.Reports.Count(r => r.Path == "/send-error" && r.Query["errorText"].StartsWith("error ")));
         Assert.Contains("design:hint:revealAnswer", GameAnalytics.events);
         Assert.Contains("design:loading:mainMenuStarted", GameAnalytics.events);
+    }
+
+    [Fact]
+    public void RecordsMadeOfflineStayInTheirFilesAKeptShopOpeningIsNotWipedAndAllAreSentAtTheNextStart()
+    {
+        BootToMenu();
+        Online(false);
+        PlayFromMenu();
+        Click("HintButton");
+        Click("CoinHintButton");
+        Click("ShopButton");
+        BuyCoinPackInOpenShop("token1");
+        Assert.Contains("revealAnswer", Kept("myAnalyticsHintUses.json"));
+        Assert.Contains("token1", Kept("myAnalyticsPurchases.json"));
+        Assert.NotEmpty(JsonUtility.FromJson<LevelsAnalytics>(Kept("levelsAnalytics.json")).levelsCodeStarted);
+
+        Restart();
+        Boot();
+        PlayFromMenu();
+        Click("ShopButton");
+        Assert.Equal(2, Regex.Matches(Kept("myAnalyticsShopOpeneds.json"), "inGame").Count);
+
+        Online(true);
+        Restart();
+        Boot();
+        Settle();
+        Assert.Equal(1, Reports("/hint-use"));
+        Assert.Equal(1, Reports("/purchase"));
+        Assert.Equal(2, Reports("/shop-opened"));
+        Assert.Equal(2, Reports("/level-started"));
+        Assert.Equal("{\"items\":[]}", Kept("myAnalyticsShopOpeneds.json"));
+        Assert.Empty(JsonUtility.FromJson<LevelsAnalytics>(Kept("levelsAnalytics.json")).levelsCodeStarted);
+        Assert.DoesNotContain("revealAnswer", Kept("myAnalyticsHintUses.json"));
+        Assert.DoesNotContain("token1", Kept("myAnalyticsPurchases.json"));
     }
 
     [Fact]

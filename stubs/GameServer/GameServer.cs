@@ -36,6 +36,7 @@ namespace GameServerStandIn
         {
             "/level-started", "/level-solved", "/daily-level-solved", "/update-player-coins",
             "/set-player-firebase-token", "/send-error", "/shop-opened", "/not-sent-retentions",
+            "/hint-use", "/purchase",
         };
         private static readonly JsonSerializerOptions jsonOptions =
             new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
