@@ -24,7 +24,7 @@ public class LevelGenerator : MonoBehaviour
         generateLevel(answersString, connections);
     }
 
-    public void generateLevel(List<string> answersString, List<ConnectionHelper> connections)
+    public List<Answer> generateLevel(List<string> answersString, List<ConnectionHelper> connections)
     {
         answersThatAreSet = new List<int>();
 
@@ -64,6 +64,7 @@ public class LevelGenerator : MonoBehaviour
         {
             setAnswerPosition(answers[i], connections, answers);
         }
+        return answers;
     }
 
     private void setAnswerPosition(Answer answer, List<ConnectionHelper> connections, List<Answer> answers)
@@ -79,27 +80,32 @@ public class LevelGenerator : MonoBehaviour
             {
                 int createdAnswerCode = connectionAnswer[i].firstAnswerCode;
                 int createdAlphabetBlockCode = connectionAnswer[i].firstAnswerIndex;
+                int ownAlphabetBlockIndex = connectionAnswer[i].secondAnswerIndex - 1;
 
                 if (connectionAnswer[i].firstAnswerCode == answer.answerCode)
                 {
                     createdAnswerCode = connectionAnswer[i].secondAnswerCode;
                     createdAlphabetBlockCode = connectionAnswer[i].secondAnswerIndex;
+                    ownAlphabetBlockIndex = connectionAnswer[i].firstAnswerIndex - 1;
                 }
                 
-                AlphabetBlock createdAlphabetBlock = answers.First(a => a.answerCode == createdAnswerCode).alphabetBlocks.First(ab => ab.blockCode == createdAlphabetBlockCode);
+                Answer createdAnswer = answers.First(a => a.answerCode == createdAnswerCode);
+                AlphabetBlock createdAlphabetBlock = createdAnswer.alphabetBlocks.First(ab => ab.blockCode == createdAlphabetBlockCode);
                 Vector2 createdAlphabetBlockPosition = createdAlphabetBlock.initialPosition;
+                // A connected answer lies across the answer it meets.
+                answer.direction = createdAnswer.direction == Answer.Direction.Horizontal ? Answer.Direction.Vertical : Answer.Direction.Horizontal;
                 if (answer.direction == Answer.Direction.Vertical)
                 {
                     for (int j = 0; j < answer.alphabetBlocks.Count; j++)
                     {
-                        answer.alphabetBlocks[j].initialPosition = new Vector2(createdAlphabetBlockPosition.x, answer.alphabetBlocks.IndexOf(createdAlphabetBlock) - j);
+                        answer.alphabetBlocks[j].initialPosition = new Vector2(createdAlphabetBlockPosition.x, createdAlphabetBlockPosition.y + ownAlphabetBlockIndex - j);
                     }
                 }
                 else
                 {
                     for (int j = 0; j < answer.alphabetBlocks.Count; j++)
                     {
-                        answer.alphabetBlocks[j].initialPosition = new Vector2(answer.alphabetBlocks.IndexOf(createdAlphabetBlock) - j, createdAlphabetBlockPosition.y);
+                        answer.alphabetBlocks[j].initialPosition = new Vector2(createdAlphabetBlockPosition.x + ownAlphabetBlockIndex - j, createdAlphabetBlockPosition.y);
                     }
                 }
             }

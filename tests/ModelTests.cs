@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
@@ -30,14 +29,26 @@ public class ModelTests : GameTest
     }
 
     [Fact]
-    public void TheGeneratorLaysOutEveryAnswerFromItsConnections()
+    public void TheGeneratorPutsEachConnectionsTwoLettersOnOneCellAndNoOtherTwoBlocksTogether()
     {
-        Boot();
         var generator = new GameObject("LevelGenerator").AddComponent<LevelGenerator>();
         generator.alphabetsSprite = Enumerable.Range(0, 34).Select(i => new Sprite("letter" + i)).ToList();
-        Host.Frame();
-
-        var set = (List<int>)typeof(LevelGenerator).GetField("answersThatAreSet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(generator);
-        Assert.Equal(new[] { 1, 2, 3 }, set);
+        var inputs = new[]
+        {
+            (new List<string> { "مستطیل", "دایره", "ذوزهنقه" }, new List<ConnectionHelper> { new ConnectionHelper(1, 2, 5, 3), new ConnectionHelper(2, 3, 5, 7) }),
+            (new List<string> { "سیب", "باد" }, new List<ConnectionHelper> { new ConnectionHelper(1, 2, 3, 1) }),
+        };
+        foreach (var (words, connections) in inputs)
+        {
+            List<Answer> answers = generator.generateLevel(words, connections);
+            AlphabetBlock At(int answer, int index) => answers[answer - 1].alphabetBlocks[index - 1];
+            foreach (var c in connections)
+            {
+                Assert.Equal(At(c.firstAnswerCode, c.firstAnswerIndex).name, At(c.secondAnswerCode, c.secondAnswerIndex).name);
+                Assert.Equal(At(c.firstAnswerCode, c.firstAnswerIndex).initialPosition, At(c.secondAnswerCode, c.secondAnswerIndex).initialPosition);
+            }
+            var cells = answers.SelectMany(a => a.alphabetBlocks).Select(b => b.initialPosition).ToList();
+            Assert.Equal(cells.Count - connections.Count, cells.Distinct().Count());
+        }
     }
 }
