@@ -50,12 +50,14 @@ public class DailyShuffleManager : MonoBehaviour {
 
         if (www.error == null) {
 
-            // A "-1" reply invokes neither callback branch, so the caller gets no result.
+            // A "-1" reply means there is no level today: the failure branch.
             if (!www.text.Equals("-1")) {
                 todayLevelModel = JsonUtility.FromJson<DailyLevelModel>(www.text);
                 todayLevelModel.level = JsonUtility.FromJson<LevelModel>(todayLevelModel.levelJson);
                 setGameManagerCurrentLevelAndLoadGamePlay();
                 action(true);
+            } else {
+                action(false);
             }
         } else {
 

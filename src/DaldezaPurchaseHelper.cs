@@ -84,6 +84,8 @@ public class DaldezaPurchaseHelper : MonoBehaviour
             string title = splits[2];
 
             GameManager.instance.getStoreInstance().giveCoins(amount);
+            if (title.Equals(Constants.resourceItemTypeDoublePrize))
+                GameManager.instance.getStoreInstance().puzzlePackSuccessfullyBought(itemId);
              GameAnalyticsScript.instance.coinPackBought(itemId, price, amount, title);
             MyAnalyticsManager.instance.addPlayerPurchase(itemId, price, obj.PurchaseToken, EconomyInitializer.instance.currentShop.name);
 

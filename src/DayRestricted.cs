@@ -17,9 +17,8 @@ public class DayRestricted: VideoHintAbs {
             videoHintUse = new VideoHintUse();
             return true;
         }
-        // Compares only the day of the month, so the same day number in a different month counts
-        // as the same day. Starting a new record here does not save it.
-        if (DateTime.Now.Day != videoHintUse.eachUses.Last().timeUsed.Day) {
+        // A use on another date starts a new record; starting it here does not save it.
+        if (DateTime.Now.Date != videoHintUse.eachUses.Last().timeUsed.Date) {
             videoHintUse = new VideoHintUse();
             return true;
         }

@@ -607,9 +607,9 @@ public class GameLevelManager : MonoBehaviour
                     uiManagerMainSceneIns.mainMenuButton.SetActive(true);
                     DailyShuffleManager.instance.addDailySolvedLevel(GameManager.instance.getCurrentLevelCode());
                 }
+                LevelDoneScript.isLevelNotRewarded = !GameManager.instance.isLevelRewardedBefore();
                 if (!GameManager.instance.isLevelRewardedBefore())
                 {
-                    LevelDoneScript.isLevelNotRewarded = true;
                     GameManager.instance.addRewardedLevel();
                     uiManagerMainSceneIns.giveCoins(EconomyInitializer.instance.currentHintPack.levelSolvePrize);
                     GameAnalyticsScript.instance.levelCompleted();
@@ -698,9 +698,9 @@ public class GameLevelManager : MonoBehaviour
         uiManagerMainSceneIns.backButton.SetActive(false);
         shouldBlocksMove = false;
         LastLevelManager.instance.clearLastLevel();
+        LevelDoneScript.isLevelNotRewarded = !GameManager.instance.isLevelRewardedBefore();
         if (!GameManager.instance.isLevelRewardedBefore())
         {
-            LevelDoneScript.isLevelNotRewarded = true;
             GameManager.instance.addRewardedLevel();
             uiManagerMainSceneIns.giveCoins(EconomyInitializer.instance.currentHintPack.levelSolvePrize);
             GameAnalyticsScript.instance.levelCompleted();

@@ -46,5 +46,7 @@ public class MyNotificationManager : MonoBehaviour
 
         LocalNotification.SendNotification(oneMonth, "سرنخ", "پازلا منتظرن، بیا حلشون کن!", Color.black, true,
             false, true, "app_icon");
+        LocalNotification.SendNotification(oneYear, "سرنخ", "پازلا منتظرن، بیا حلشون کن!", Color.black, true,
+            false, true, "app_icon");
     }
 }

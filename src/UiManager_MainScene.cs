@@ -783,6 +783,7 @@ public class UiManager_MainScene : MonoBehaviour
 
   public void mainMenuClickedInDaily()
   {
+    CoinsAmount.setDontUpdateCoinsAmount(false);
     SceneManager.LoadScene(3);
   }
     

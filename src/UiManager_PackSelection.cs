@@ -362,6 +362,7 @@ public class UiManager_PackSelection : MonoBehaviour
         else
         {
             waitForCommingSoonPack.SetActive(true);
+            GameManager.instance.completedPack = null;
         }
     }
 

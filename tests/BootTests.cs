@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Example;
@@ -11,15 +12,16 @@ public class BootTests : GameTest
     [Fact]
     public void FirstRunRegistersThePlayerSavesTheGameAndReachesTheTutorialThenALaterRunReusesThePlayer()
     {
-        float progress = 0;
+        var progress = new List<float>();
         Host.LoadScene(0);
+        // Frame by frame, so the bar is seen between the loading steps.
         Host.RunUntil(() =>
         {
-            progress = Host.SceneObjects.Where(g => g.name == "ProgressbarFill").Select(g => g.GetComponent<Image>().fillAmount).DefaultIfEmpty(progress).Max();
-            Host.RunUntilIdle();
+            progress.AddRange(Host.SceneObjects.Where(g => g.name == "ProgressbarFill").Select(g => g.GetComponent<Image>().fillAmount));
+            if (Host.PendingRequests > 0) System.Threading.Thread.Sleep(2);
             return Scene == Constants.scene_tutorial;
-        });
-        Assert.True(progress > 0);
+        }, 60);
+        Assert.Contains(progress.Zip(progress.Skip(1)), p => p.Second > p.First);
 
         Assert.Equal(Constants.scene_tutorial, Scene);
         Assert.Equal("1001", MyAnalyticsManager.instance.Player.id);
@@ -55,7 +57,8 @@ public class BootTests : GameTest
     {
         Boot();
         Assert.Equal(1, LocalNotification.clearCount);
-        Assert.Single(LocalNotification.scheduled);
+        Assert.Equal(2, LocalNotification.scheduled.Count);
         Assert.StartsWith("1.00:00:00", LocalNotification.scheduled[0]);
+        Assert.Equal(LocalNotification.scheduled[0].Replace("1.00:00:00", "7.00:00:00"), LocalNotification.scheduled[1]);
     }
 }

@@ -34,8 +34,18 @@ public class DailyTests : GameTest
         Settle();
         Assert.Equal("", File.ReadAllText(SolvedFile));
         Assert.Equal(1, Reports("/daily-level-solved"));
+        Assert.True(Shown("SolvingPrizeTag"));
         Click("MainMenuButtonInDaily");
         Assert.Equal(Constants.scene_menu, Scene);
+        Assert.Equal("91", TextOf("CoinsAmount"));
+
+        // Solved again in the same run: no prize, and no prize tag.
+        Click("DailyButton");
+        Click("CluePreviewButton");
+        Solve();
+        Settle();
+        Assert.Equal(91, Coins);
+        Assert.False(Shown("SolvingPrizeTag"));
     }
 
     [Fact]
@@ -54,5 +64,11 @@ public class DailyTests : GameTest
         Assert.Equal(Constants.scene_menu, Scene);
         Assert.False(MainMenu.dailyShuffleLoadingPanel.activeSelf);
         Assert.False(MainMenu.dailyShuffleErrorPanel.activeSelf);
+
+        // No level today ("-1"): the failure, not a loading panel left up.
+        File.Delete(Path.Combine(serverData, "daily-level.json"));
+        Click("DailyButton");
+        Assert.True(MainMenu.dailyShuffleErrorPanel.activeSelf);
+        Assert.False(MainMenu.dailyShuffleLoadingPanel.activeSelf);
     }
 }

@@ -78,7 +78,8 @@ public class HintTests : GameTest
         string file = SavePath(Constants.videoHintDataFileName);
         var uses = JsonUtility.FromJson<VideoHintUse>(File.ReadAllText(file));
         Assert.Equal(3, uses.eachUses.Count);
-        uses.eachUses.ForEach(u => u.timeUsed = u.timeUsed.AddDays(-1));
+        // The same day of the month a year ago is another day.
+        uses.eachUses.ForEach(u => u.timeUsed = u.timeUsed.AddYears(-1));
         File.WriteAllText(file, JsonUtility.ToJson(uses));
         Restart();
         Boot();

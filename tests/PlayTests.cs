@@ -102,6 +102,9 @@ public class PlayTests : GameTest
         Click("ComingSoonOkButton");
         Click("ContinueButton");
         Assert.Equal(Constants.scene_menu, Scene);
+        Host.LoadScene(Constants.scene_menu);
+        Settle();
+        Assert.False(Shown("ComingSoonOkButton"));
     }
 
     [Fact]

@@ -39,6 +39,13 @@ public class ShopTests : GameTest
         Settle();
         Assert.True(Shown("PurchaseSuccessPanel"));
         Assert.Equal(181, Coins);
+        Assert.True(GameManager.instance.getStoreInstance().hasDoubleCoins());
+        Click("PurchaseSuccessOkButton");
+        Click("BackButton");
+        UnityEngine.Hosting.Host.LoadScene(Constants.scene_menu);
+        Settle();
+        Click("ShopButton");
+        Assert.False(Shown("DoubleCoin"));
     }
 
     [Fact]
