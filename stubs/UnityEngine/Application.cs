@@ -28,7 +28,11 @@ namespace UnityEngine
         public static readonly List<string> openedUrls = new List<string>();
 
         public static void Quit() => quitRequested = true;
-        public static void OpenURL(string url) => openedUrls.Add(url);
+        public static void OpenURL(string url)
+        {
+            openedUrls.Add(url);
+            Console.Error.WriteLine("[phone] OpenURL " + url);
+        }
 
         internal static void ResetAll(string path)
         {

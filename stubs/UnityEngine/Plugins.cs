@@ -1,6 +1,7 @@
 // Stand-ins for the game's plug-ins: UPersian's right-to-left Text, the Bazaar store's billing (answers
 // unpaid unless a test says otherwise), GameAnalytics (records events), Lean Touch's camera zoom,
-// local notifications (records what is scheduled), and the used-but-not-called plug-in namespaces.
+// local notifications (records what is scheduled and writes it to the game log), and the
+// used-but-not-called plug-in namespaces.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -130,8 +131,11 @@ public static class LocalNotification
     public static void ClearNotifications() { clearCount++; scheduled.Clear(); }
 
     public static void SendNotification(TimeSpan delay, string title, string message, Color color,
-        bool sound, bool vibrate, bool lights, string bigIcon) =>
+        bool sound, bool vibrate, bool lights, string bigIcon)
+    {
         scheduled.Add(delay + " | " + title + " | " + message);
+        Console.Error.WriteLine("[phone] notification in " + scheduled[scheduled.Count - 1]);
+    }
 }
 
 namespace ArabicSupport { public static class ArabicFixerPlaceholder { } }
