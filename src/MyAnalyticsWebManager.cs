@@ -359,11 +359,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     internal void increaseShopOpened(MyAnalyticsShopOpened shopOpened)
     {
-        var jo = JsonUtility.ToJson(shopOpened);
-        UTF8Encoding encoding = new UTF8Encoding();
-        Dictionary<string, string> postHeader = new Dictionary<string, string>();
-        postHeader.Add("Content-Type", "application/json");
-        var www = new WWW("http://game-server.example/shop-opened",encoding.GetBytes(jo),postHeader);
+        var www = postJson("http://game-server.example/shop-opened", shopOpened);
         StartCoroutine(increaseShopOpenedIE(www, shopOpened));
     }
 
