@@ -44,9 +44,8 @@ public class MyNotificationManager : MonoBehaviour
         System.TimeSpan oneMonth = new System.TimeSpan(1, 0, 0, 0);
         System.TimeSpan oneYear = new System.TimeSpan(7, 0, 0, 0);
 
-        LocalNotification.SendNotification(oneMonth, "سرنخ", "پازلا منتظرن، بیا حلشون کن!", Color.black, true,
-            false, true, "app_icon");
-        LocalNotification.SendNotification(oneYear, "سرنخ", "پازلا منتظرن، بیا حلشون کن!", Color.black, true,
-            false, true, "app_icon");
+        foreach (System.TimeSpan span in new[] { oneMonth, oneYear })
+            LocalNotification.SendNotification(span, "سرنخ", "پازلا منتظرن، بیا حلشون کن!", Color.black, true,
+                false, true, "app_icon");
     }
 }
