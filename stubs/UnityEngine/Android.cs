@@ -16,8 +16,9 @@ namespace UnityEngine
 
         protected void Record(string member, object[] args)
         {
-            calls.Add(className + "." + member + "(" + string.Join(", ", (args ?? new object[0]).Select(a => a is AndroidJavaObject o ? o.className : a?.ToString() ?? "null")) + ")");
-            own.Add(member + "(" + string.Join(", ", (args ?? new object[0]).Select(Describe)) + ")");
+            args = args ?? new object[0];
+            calls.Add(className + "." + member + "(" + string.Join(", ", args.Select(a => a is AndroidJavaObject o ? o.className : a?.ToString() ?? "null")) + ")");
+            own.Add(member + "(" + string.Join(", ", args.Select(Describe)) + ")");
             if (member == "startActivity") Console.Error.WriteLine("[phone] startActivity " + Describe(args[0]).Replace("\n", "\\n"));
         }
 

@@ -133,8 +133,9 @@ public static class LocalNotification
     public static void SendNotification(TimeSpan delay, string title, string message, Color color,
         bool sound, bool vibrate, bool lights, string bigIcon)
     {
-        scheduled.Add(delay + " | " + title + " | " + message);
-        Console.Error.WriteLine("[phone] notification in " + scheduled[scheduled.Count - 1]);
+        string line = delay + " | " + title + " | " + message;
+        scheduled.Add(line);
+        Console.Error.WriteLine("[phone] notification in " + line);
     }
 }
 
