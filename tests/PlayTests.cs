@@ -171,10 +171,11 @@ public class PlayTests : GameTest
     public void TheHintButtonShakesAfterTheWaitingTimeThenTheLongerOneAndItsTutorialShowsOnce()
     {
         BootToMenu();
-        PlayFromMenu();
+        Click("ContinueButton");
+        // The button shows a moment after the clue card is tapped; game time is counted from the tap.
+        Assert.True(Commands.Click("CluePreviewButton"));
         var shakes = Find("HintButton").GetComponent<Animator>().played;
-        // The button shows a moment after the clue card is tapped, during the settle above.
-        Host.RunFor(17);
+        Host.RunFor(19);
         Assert.DoesNotContain("hintButtonShake", shakes);
         Host.RunFor(3);
         Assert.Contains("hintButtonShake", shakes);
