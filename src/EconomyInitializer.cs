@@ -60,9 +60,10 @@ public class EconomyInitializer : MonoBehaviour {
         GameAnalyticsSDK.GameAnalytics.SetCustomDimension01(group);       
 
         SceneManager.LoadScene(1);
-        // Defaults are assigned here. The fetch methods overwrite them later when a reply arrives.
-        currentHintPack = defaultHintPack;
-        currentShop = defaultShop;
+        // The saved copies, else the defaults, are loaded here. The fetch methods overwrite them
+        // later when a reply arrives.
+        loadHintPack();
+        loadShop();
         setVideoHintType();
     }
 

@@ -62,6 +62,7 @@ public class GameData : MonoBehaviour {
 		// First throws when no pack has this code. findPack returns null instead.
 		PackForSaving targetedPack = PlayerData.packsAndLevelsInfo.First (pa => pa.code == packCode);
 		targetedPack.rewarded = true;
+		savePlayerData ();
 	}
 
 	public bool isPackRewardGiven(int packCode){
@@ -183,10 +184,10 @@ public class GameData : MonoBehaviour {
 		if(File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + "playerData.dat")){
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new PlayerDataBinder();
-			FileStream file = File.Open(Application.persistentDataPath + Path.DirectorySeparatorChar + "playerData.dat", FileMode.Open);
-			PlayerDataSC loadData = (PlayerDataSC)bf.Deserialize(file);
-			file.Close();
-			playerData = loadData;
+			using (FileStream file = File.Open(Application.persistentDataPath + Path.DirectorySeparatorChar + "playerData.dat", FileMode.Open)) {
+				PlayerDataSC loadData = (PlayerDataSC)bf.Deserialize(file);
+				playerData = loadData;
+			}
 			return playerData;
 		}
 		else{

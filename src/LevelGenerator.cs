@@ -204,6 +204,7 @@ public class LevelGenerator : MonoBehaviour
         switch (v)
         {
             case 'ا':
+            case 'آ':
                 return 1;
             case 'ب':
                 return 2;

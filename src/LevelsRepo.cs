@@ -98,7 +98,6 @@ public class LevelsRepo : MonoBehaviour
             this.currentGame = this.defaultGame;
         }
 
-        currentGame = defaultGame;
         saveGame();
     }
 
@@ -178,8 +177,8 @@ public class LevelsRepo : MonoBehaviour
     }
 
     /// <summary>
-    /// currentGame is edited in place. After loadGame it is the same object as defaultGame, so the
-    /// default game's name and packs change too.
+    /// currentGame is edited in place. When loadGame found no readable saved game it is the same
+    /// object as defaultGame, so the default game's name and packs change too.
     /// </summary>
     private void setCurrentGame(SarenakhGame gameFromServer)
     {
@@ -267,14 +266,15 @@ public class LevelsRepo : MonoBehaviour
     }
 
     /// <summary>
-    /// Letters map to 1 to 33 in alphabet order. The Arabic and Persian forms of yeh both give 32.
-    /// Any other character gives -1.
+    /// Letters map to 1 to 33 in alphabet order. Alef with madda gives 1, as alef does; the Arabic
+    /// and Persian forms of yeh both give 32. Any other character gives -1.
     /// </summary>
     private int findIndexWithChar(char v)
     {
         switch (v)
         {
             case 'ا':
+            case 'آ':
                 return 1;
             case 'ب':
                 return 2;

@@ -16,7 +16,7 @@ public class ProgressbarScript : MonoBehaviour
 
     IEnumerator increaseProgressByOne()
     {
-        while (currentAmount<70)
+        while (currentAmount<0.7f)
         {
             updateOfProgressbar(currentAmount + 0.01f);
             yield return new WaitForSeconds(Random.Range(0.8f,1.8f));

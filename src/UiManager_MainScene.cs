@@ -381,7 +381,7 @@ public class UiManager_MainScene : MonoBehaviour
     {
       for (int i = 0; i < pack.levels.Count; i++)
       {
-        if(pack.levels[i].levelCode == levelCodeToShow)
+        if(pack.levels[i].levelCode == levelCodeToShow && i + 1 < pack.levels.Count)
           levelCodeToShow3 = pack.levels[i+1].levelCode;
       }
     }
@@ -390,7 +390,7 @@ public class UiManager_MainScene : MonoBehaviour
     {
       for (int i = 0; i < pack.levels.Count; i++)
       {
-        if(pack.levels[i].levelCode == levelCodeToShow2)
+        if(pack.levels[i].levelCode == levelCodeToShow2 && i + 1 < pack.levels.Count)
           levelCodeToShow4 = pack.levels[i+1].levelCode;
       }
     }

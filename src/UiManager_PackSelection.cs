@@ -348,7 +348,7 @@ public class UiManager_PackSelection : MonoBehaviour
                     .GetComponent<UPersian.Components.RtlText>().text = nextPack.price + "";
                 GameManager.instance.completedPack = null;
             }
-            else if (savedNextPack.state == PackState.REAL_MONEY)
+            else if (nextPack.state == PackState.REAL_MONEY)
             {
                 nextPackNeedsRealMoneyPanel.SetActive(true);
                 nextPackNeedsRealMoneyPanel.SetActive(true);

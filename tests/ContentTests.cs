@@ -43,5 +43,9 @@ public class ContentTests : GameTest
         Settle();
         Assert.Equal("served shop", EconomyInitializer.instance.currentShop.name);
         Assert.Equal("served pack", EconomyInitializer.instance.currentHintPack.name);
+
+        Restart();
+        Boot();
+        Assert.Equal("served", LevelsRepo.instance.currentGame.name);
     }
 }

@@ -33,9 +33,11 @@ public class MenuTests : GameTest
         BootToMenu();
         GameData.instance.addLevelToSaved(1, 0, LevelState.SOLVED);
         GameData.instance.addLevelToSaved(2, 0, LevelState.OPEN);
+        GameData.instance.setPackRewardedTrue(0);
         Restart();
         Boot();
         Assert.Equal(new[] { "CompletedPack(Clone)", "OpenPack(Clone)" }, Cards.Take(2).Select(c => c.name));
+        Assert.True(GameData.instance.isPackRewardGiven(0));
     }
 
     [Fact]

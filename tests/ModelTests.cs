@@ -37,6 +37,7 @@ public class ModelTests : GameTest
         {
             (new List<string> { "مستطیل", "دایره", "ذوزهنقه" }, new List<ConnectionHelper> { new ConnectionHelper(1, 2, 5, 3), new ConnectionHelper(2, 3, 5, 7) }),
             (new List<string> { "سیب", "باد" }, new List<ConnectionHelper> { new ConnectionHelper(1, 2, 3, 1) }),
+            (new List<string> { "آب", "باد" }, new List<ConnectionHelper> { new ConnectionHelper(1, 2, 2, 1) }),
         };
         foreach (var (words, connections) in inputs)
         {

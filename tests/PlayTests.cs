@@ -227,5 +227,12 @@ public class PlayTests : GameTest
         Boot();
         Click("ContinueButton");
         Assert.False(Shown("RateUsPanel(Clone)"));
+
+        // A trigger level may be the last of its pack.
+        Restart();
+        Boot();
+        GameManager.instance.game.packs[0].levels[2].levelCode = 17;
+        Click("ContinueButton");
+        Assert.Equal(Constants.scene_gamePlay, Scene);
     }
 }
