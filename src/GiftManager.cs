@@ -22,15 +22,14 @@ public class GiftManager : MonoBehaviour {
     }
 
     public void increaseCoinIfCodeIsValid(string response) {
+        int receivedCoin;
         if (response.Equals("-1")) {
             uiManager_ShopIns.showWrongCode("کدی که وارد کردی اشتباهه!");
             print("gift code is not valid!");
-        } else if (response.Equals("-2")) {
+        } else if (response.Equals("-2") || !int.TryParse(response, out receivedCoin)) {
             uiManager_ShopIns.showWrongCode("خطا در ارتباط با سرور!");
            
         } else {
-            int receivedCoin = int.Parse(response);
-
             GameManager.instance.getStoreInstance().giveCoins(receivedCoin);
             GameAnalyticsScript.instance.coinRecievedOnGift(receivedCoin);
             uiManager_ShopIns.showCorrectCode(receivedCoin);

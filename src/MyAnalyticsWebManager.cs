@@ -31,7 +31,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
     public void createNewPlayerInServer(bool isPlayerCreatedInLocalBefore, MyAnalyticsPlayer player)
     {
         var url = "http://game-server.example/new-player?device-id=" + SystemInfo.deviceUniqueIdentifier + "&coins=" +
-                  81 + "&version=" + Application.version + "&deviceModel="+player.deviceModel;
+                  81 + "&version=" + Application.version + "&deviceModel="+WWW.EscapeURL(player.deviceModel);
         if (isPlayerCreatedInLocalBefore)
             url += "&noNetworkAtFirstRun=1";
 
@@ -128,8 +128,8 @@ public class MyAnalyticsWebManager : MonoBehaviour
         int currentPack, int currentLevel, int currentLevelCode)
     {
         WWW www = new WWW("http://game-server.example/update-player-coins?user-id=" + userId + "&coins=" + coins +
-                          "&version=" + Application.version + "&deviceName=" + deviceName + "&deviceModel=" +
-                          deviceModel + "&currentPack=" + currentPack + "&currentLevel=" + currentLevel +
+                          "&version=" + Application.version + "&deviceName=" + WWW.EscapeURL(deviceName) + "&deviceModel=" +
+                          WWW.EscapeURL(deviceModel) + "&currentPack=" + currentPack + "&currentLevel=" + currentLevel +
                           "&currentLevelCode=" + currentLevelCode);
         StartCoroutine(updatePlayerCoinsInServerIE(www));
     }
@@ -188,7 +188,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     public void sendErrorReportToServer(string text, string userId)
     {
-        WWW www = new WWW("http://game-server.example/send-error?errorText=" + text + "&version=" + Application.version +
+        WWW www = new WWW("http://game-server.example/send-error?errorText=" + WWW.EscapeURL(text) + "&version=" + Application.version +
                           "&userId=" + userId+"&osApi="+getSDKInt());
         StartCoroutine(sendErrorReportToServerIE(www));
     }

@@ -8,7 +8,7 @@ public class MyDebugger : MonoBehaviour
         {
             output = logString;
             stack = stackTrace;
-            myLog = output + "\n" + myLog + "\n" + stack;
+            myLog = output + "\n" + stack + "\n" + myLog;
             if (myLog.Length > 5000)
             {
                 myLog = myLog.Substring(0, 5000);

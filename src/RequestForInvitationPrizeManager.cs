@@ -62,7 +62,7 @@ public class RequestForInvitationPrizeManager : MonoBehaviour
                     + MyAnalyticsManager.instance.Player.id 
                     + "&inviteCode=" + inviteCode 
                     + "&device-id=" + SystemInfo.deviceUniqueIdentifier 
-                    + "&deviceModel=" + MyAnalyticsManager.instance.Player.deviceModel 
+                    + "&deviceModel=" + WWW.EscapeURL(MyAnalyticsManager.instance.Player.deviceModel) 
                     + "&coins=" + 91 +
                     "&noNetworkAtFirstRun=1"
                     +"&version="+Application.version;
@@ -106,12 +106,17 @@ public class RequestForInvitationPrizeManager : MonoBehaviour
                 res = "این که کد دعوت خودته!"  ;
                 result = false;
             }
-            else
+            else if (int.TryParse(www.text, out int coin))
             {
-                int coin = int.Parse(www.text);
                 res = coin + " تا سکه گرفتی! ";
                 result = true;
                 GameManager.instance.getStoreInstance().giveCoins(coin);
+            }
+            else
+            {
+                // A reply that is no number did not come from the game's server.
+                res = "برای گرفتن جایزه نیاز به اینترنت داری!";
+                result = false;
             }
 
 

@@ -15,6 +15,11 @@ public class RetentionManager: MonoBehaviour {
     public static RetentionManager instance;
     public static bool retentionSent;
 
+    [Serializable]
+    private class RetentionsFile {
+        public List<DateTime> items;
+    }
+
     /// <summary>
     /// Only the first instance survives. Later copies destroy their own GameObject, so instance
     /// always points at the original.
@@ -44,7 +49,7 @@ public class RetentionManager: MonoBehaviour {
         if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + "retentions.dat")) {
 
             string json = File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "retentions.dat");
-            notSentRetentions = JsonUtility.FromJson<List<DateTime>>(json);
+            notSentRetentions = JsonUtility.FromJson<RetentionsFile>(json).items;
         } else {
 
             notSentRetentions = new List<DateTime>();
@@ -55,7 +60,9 @@ public class RetentionManager: MonoBehaviour {
 
     void saveRetention() {
 
-        string json = JsonUtility.ToJson(notSentRetentions);
+        RetentionsFile retentionsToBeSaved = new RetentionsFile();
+        retentionsToBeSaved.items = notSentRetentions;
+        string json = JsonUtility.ToJson(retentionsToBeSaved);
         File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "retentions.dat", json);
     }
 

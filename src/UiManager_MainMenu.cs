@@ -372,7 +372,7 @@ public class UiManager_MainMenu : MonoBehaviour
     {
         string url = "http://api.example/new-player?device-id=" + SystemInfo.deviceUniqueIdentifier
                 + "&coins=" + GameManager.instance.getStoreInstance().getCoinsAmount()
-                + "&version=" + Application.version + "&deviceModel=" + player.deviceModel;
+                + "&version=" + Application.version + "&deviceModel=" + WWW.EscapeURL(player.deviceModel);
 
         // This marks a player whose first run had no network, so the server can tell a late
         // registration apart from a new install.

@@ -87,7 +87,7 @@ public class AnalyticsTests : GameTest
     public void QueuedRetentionsAreResentAndRemovedTheUpdateCheckMovesOnAndThePushTokenIsSent()
     {
         BootToMenu();
-        File.WriteAllText(SavePath(Constants.retentionsFileName), "[\"2026-12-13T10:00:00\"]");
+        File.WriteAllText(SavePath(Constants.retentionsFileName), "{\"items\":[\"2026-12-13T10:00:00\"]}");
         Restart();
         Host.LoadScene(0);
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1));
@@ -105,7 +105,7 @@ public class AnalyticsTests : GameTest
         RetentionManager.instance.sendNotSentRetentions();
         Settle();
         Assert.Equal("2026/12/13 10:00:00", server.Reports.Single(r => r.Path == "/not-sent-retentions").Query["date"]);
-        Assert.Equal("[]", File.ReadAllText(SavePath(Constants.retentionsFileName)));
+        Assert.Equal("{\"items\":[]}", File.ReadAllText(SavePath(Constants.retentionsFileName)));
 
         MyAnalyticsManager.instance.setPlayerFirebaseToken("push-token");
         Settle();

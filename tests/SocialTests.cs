@@ -99,7 +99,9 @@ public class SocialTests : GameTest
         Assert.False(Shown("InviteFriendsPanel"));
 
         Online(true);
+        MyAnalyticsManager.instance.Player.deviceModel = "Galaxy S9+";
         Click("TryAgainButton");
+        Assert.Equal("Galaxy S9+", server.Reports.Single(r => r.Path == "/new-player").Query["deviceModel"]);
         Assert.NotEqual(localId, MyAnalyticsManager.instance.Player.id);
         Assert.Equal("1001", MyAnalyticsManager.instance.Player.id);
         Assert.Equal("inv1001", MyAnalyticsManager.instance.getInviteCode());

@@ -141,7 +141,7 @@ namespace GameServerStandIn
         // Called under the lock; null means 404.
         private string Answer(string path, NameValueCollection q, string body)
         {
-            if (reportPaths.Contains(path) || path == "/validate-purchase")
+            if (reportPaths.Contains(path) || path == "/validate-purchase" || path == "/new-player")
             {
                 reports.Add(new Report
                 {
@@ -149,11 +149,10 @@ namespace GameServerStandIn
                     Query = q.AllKeys.Where(k => k != null).ToDictionary(k => k, k => q[k]),
                     Body = body,
                 });
-                return path == "/validate-purchase" ? "-1" : "1";
+                return path == "/new-player" ? NewPlayer() : path == "/validate-purchase" ? "-1" : "1";
             }
             switch (path)
             {
-                case "/new-player": return NewPlayer();
                 case "/request-for-invite-prize": return InvitePrize(q["userId"], q["inviteCode"]);
                 case "/use-gift": return UseGift(q["code"]);
                 case "/get-daily-level": return DailyLevel();

@@ -1,4 +1,5 @@
 // Stand-in for the engine's JSON serializer: public and [SerializeField] fields only, on Newtonsoft.Json.
+// As on the engine, only an object is serialized: a bare array or list gives "{}" and is not read back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,10 +50,13 @@ namespace UnityEngine
             MissingMemberHandling = MissingMemberHandling.Ignore,
         };
 
-        public static string ToJson(object obj) => obj == null ? "" : JsonConvert.SerializeObject(obj, settings);
+        public static string ToJson(object obj) =>
+            obj == null ? "" : obj is System.Collections.IEnumerable && !(obj is string) ? "{}" : JsonConvert.SerializeObject(obj, settings);
 
         public static T FromJson<T>(string json)
         {
+            if (typeof(System.Collections.IEnumerable).IsAssignableFrom(typeof(T)) && typeof(T) != typeof(string))
+                throw new ArgumentException("JSON must represent an object type.");
             try { return JsonConvert.DeserializeObject<T>(json, settings); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
         }
