@@ -60,11 +60,10 @@ public class EconomyInitializer : MonoBehaviour {
         GameAnalyticsSDK.GameAnalytics.SetCustomDimension01(group);       
 
         SceneManager.LoadScene(1);
-        // The saved copies, else the defaults, are loaded here. The fetch methods overwrite them
-        // later when a reply arrives.
+        // The saved copies, else the defaults, are loaded here (the hint pack sets the video hint
+        // type). The fetch methods overwrite them later when a reply arrives.
         loadHintPack();
         loadShop();
-        setVideoHintType();
     }
 
     public void getShop(string group, string userId, string version) {

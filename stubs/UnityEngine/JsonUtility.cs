@@ -50,12 +50,14 @@ namespace UnityEngine
             MissingMemberHandling = MissingMemberHandling.Ignore,
         };
 
+        static bool IsCollection(Type type) => typeof(System.Collections.IEnumerable).IsAssignableFrom(type) && type != typeof(string);
+
         public static string ToJson(object obj) =>
-            obj == null ? "" : obj is System.Collections.IEnumerable && !(obj is string) ? "{}" : JsonConvert.SerializeObject(obj, settings);
+            obj == null ? "" : IsCollection(obj.GetType()) ? "{}" : JsonConvert.SerializeObject(obj, settings);
 
         public static T FromJson<T>(string json)
         {
-            if (typeof(System.Collections.IEnumerable).IsAssignableFrom(typeof(T)) && typeof(T) != typeof(string))
+            if (IsCollection(typeof(T)))
                 throw new ArgumentException("JSON must represent an object type.");
             try { return JsonConvert.DeserializeObject<T>(json, settings); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
