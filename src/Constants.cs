@@ -36,9 +36,6 @@ public class Constants {
     public const string todayLevelFileName = "todayLevel.dat";
     public const string dailySolvedLevelsFileName = "dailySolvedLevels.dat";
     public const string sessionsFileName = "sessions.dat";
-    /// <summary>
-    /// Same name RetentionManager writes to, though it builds the path from its own literal.
-    /// </summary>
     public const string retentionsFileName = "retentions.dat";
 
     /// <summary>

@@ -59,7 +59,7 @@ public class EconomyInitializer : MonoBehaviour {
         // player is loaded.
         GameAnalyticsSDK.GameAnalytics.SetCustomDimension01(group);       
 
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene(Constants.scene_blackSceneTwo);
         // The saved copies, else the defaults, are loaded here (the hint pack sets the video hint
         // type). The fetch methods overwrite them later when a reply arrives.
         loadHintPack();

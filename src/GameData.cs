@@ -41,9 +41,9 @@ public class GameData : MonoBehaviour {
 		// return skips the normal loading coroutine.
 		if(GameManager.instance.isTutorialBeingPlayed() && playerData.isFirstTimeRun)
         {
-            if (SceneManager.GetActiveScene().buildIndex != 5)
+            if (SceneManager.GetActiveScene().buildIndex != Constants.scene_gamePlay)
             {
-                SceneManager.LoadScene(2);
+                SceneManager.LoadScene(Constants.scene_tutorial);
                 return;
             }
         }
@@ -55,7 +55,7 @@ public class GameData : MonoBehaviour {
 		yield return new WaitForSeconds (1);
 		// The flag is set before scene 3 loads, so code in that scene sees the job as done.
 		gameDataWebJobIsDone = true;
-		SceneManager.LoadScene (3);
+		SceneManager.LoadScene (Constants.scene_menu);
 	}
 
 	public void setPackRewardedTrue(int packCode){
@@ -174,17 +174,17 @@ public class GameData : MonoBehaviour {
 	private void savePlayerData(){
 		BinaryFormatter bf = new BinaryFormatter();
 		// File.Create replaces the whole file each save, with no partial updates.
-		FileStream file = File.Create(Application.persistentDataPath + Path.DirectorySeparatorChar + "playerData.dat");
+		FileStream file = File.Create(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.playerDataFileName);
 		bf.Serialize(file, playerData);
 		file.Close();
 	}
 	//load
 	private PlayerDataSC loadPlayerData(){
 		// With no file yet, default data is written straight away, so the next load finds a file.
-		if(File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + "playerData.dat")){
+		if(File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.playerDataFileName)){
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new PlayerDataBinder();
-			using (FileStream file = File.Open(Application.persistentDataPath + Path.DirectorySeparatorChar + "playerData.dat", FileMode.Open)) {
+			using (FileStream file = File.Open(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.playerDataFileName, FileMode.Open)) {
 				PlayerDataSC loadData = (PlayerDataSC)bf.Deserialize(file);
 				playerData = loadData;
 			}

@@ -299,7 +299,7 @@ public class GameManager : MonoBehaviour {
 
         completedPack = null;
 
-        SceneManager.LoadScene(5);
+        SceneManager.LoadScene(Constants.scene_gamePlay);
     }
 
 }

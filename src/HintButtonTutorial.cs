@@ -34,15 +34,15 @@ public class HintButtonTutorial : MonoBehaviour {
         return data.isShowd;
     }
     private void saveHintTut() {
-        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "hintButtonTut.dat", JsonUtility.ToJson(data));
+        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.hintButtonTutFileName, JsonUtility.ToJson(data));
     }
 
     private void loadHintTut() {
-        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + "hintButtonTut.dat")) {
+        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.hintButtonTutFileName)) {
 
             HintButtonTutHelper helper = null;
             try {
-                helper = JsonUtility.FromJson<HintButtonTutHelper>(File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "hintButtonTut.dat"));
+                helper = JsonUtility.FromJson<HintButtonTutHelper>(File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.hintButtonTutFileName));
             } catch (Exception) {
                 helper = null;
             }

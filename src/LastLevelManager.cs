@@ -32,17 +32,17 @@ public class LastLevelManager : MonoBehaviour
     private void saveData()
     {
         string json = JsonUtility.ToJson(lastLevel);
-        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "lastLevel.dat", json);
+        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.LastLevelDataFileName, json);
     }
 
     private void loadData()
     {
-        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + "lastLevel.dat"))
+        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.LastLevelDataFileName))
         {
             LastLevelHelper data = null;
             try
             {
-                data = JsonUtility.FromJson<LastLevelHelper>(File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "lastLevel.dat"));
+                data = JsonUtility.FromJson<LastLevelHelper>(File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.LastLevelDataFileName));
             }
             catch (ArgumentException)
             {

@@ -80,11 +80,11 @@ public class LevelsRepo : MonoBehaviour
 
     private void loadGame()
     {
-        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + "gameData.dat"))
+        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.gameFileName))
         {
             try
             {
-                string fileText = File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "gameData.dat");
+                string fileText = File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.gameFileName);
                 GameModel gameFromFile = JsonUtility.FromJson<GameModel>(fileText);
                 this.currentGame = convertGameModelToSarenakhGame(gameFromFile);
             }
@@ -131,7 +131,7 @@ public class LevelsRepo : MonoBehaviour
         FindObjectOfType<ProgressbarScript>().setProgress(9);
         if(GameData.gameDataWebJobIsDone)
         {
-            SceneManager.LoadScene(3);
+            SceneManager.LoadScene(Constants.scene_menu);
         }
     }
 
@@ -214,7 +214,7 @@ public class LevelsRepo : MonoBehaviour
     private void saveGame()
     {
         GameModel gameToServer = convertSarenakhGameToGameModel(this.currentGame);
-        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "gameData.dat", JsonUtility.ToJson(gameToServer));
+        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.gameFileName, JsonUtility.ToJson(gameToServer));
     }
 
     /// <summary>

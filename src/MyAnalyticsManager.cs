@@ -348,7 +348,7 @@ public class MyAnalyticsManager : MonoBehaviour {
 
         public void checkForForceUpdate()
     {
-        MyAnalyticsWebManager.instance.sendCheckForForceUpdate("cafeBazaar");
+        MyAnalyticsWebManager.instance.sendCheckForForceUpdate(Constants.marketName);
 
     }
 

@@ -30,7 +30,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     public void createNewPlayerInServer(bool isPlayerCreatedInLocalBefore, MyAnalyticsPlayer player)
     {
-        var url = "http://game-server.example/new-player?device-id=" + SystemInfo.deviceUniqueIdentifier + "&coins=" +
+        var url = Constants.createNewPlayerURL + "?device-id=" + SystemInfo.deviceUniqueIdentifier + "&coins=" +
                   81 + "&version=" + Application.version + "&deviceModel="+WWW.EscapeURL(player.deviceModel);
         if (isPlayerCreatedInLocalBefore)
             url += "&noNetworkAtFirstRun=1";
@@ -127,7 +127,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
     public void updatePlayerCoinsInServer(string userId, int coins, string deviceName, string deviceModel,
         int currentPack, int currentLevel, int currentLevelCode)
     {
-        WWW www = new WWW("http://game-server.example/update-player-coins?user-id=" + userId + "&coins=" + coins +
+        WWW www = new WWW(Constants.updatePlayerCoinsInServerURL + "?user-id=" + userId + "&coins=" + coins +
                           "&version=" + Application.version + "&deviceName=" + WWW.EscapeURL(deviceName) + "&deviceModel=" +
                           WWW.EscapeURL(deviceModel) + "&currentPack=" + currentPack + "&currentLevel=" + currentLevel +
                           "&currentLevelCode=" + currentLevelCode);
@@ -154,7 +154,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     public void setPlayerFirebaseTokenInServer(string token, string userId)
     {
-        WWW www = new WWW("http://game-server.example/set-player-firebase-token?userId=" + userId + "&firebaseToken=" +
+        WWW www = new WWW(Constants.setPlayerFirebaseTokenURL + "?userId=" + userId + "&firebaseToken=" +
                           token);
         StartCoroutine(setPlayerFirebaseTokenInServerIE(www));
     }
@@ -188,7 +188,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     public void sendErrorReportToServer(string text, string userId)
     {
-        WWW www = new WWW("http://game-server.example/send-error?errorText=" + WWW.EscapeURL(text) + "&version=" + Application.version +
+        WWW www = new WWW(Constants.sendErrorReportURL + "?errorText=" + WWW.EscapeURL(text) + "&version=" + Application.version +
                           "&userId=" + userId+"&osApi="+getSDKInt());
         StartCoroutine(sendErrorReportToServerIE(www));
     }
@@ -215,7 +215,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
        checkedForUpdate = true;
        if (RetentionManager.retentionSent)
        {
-           SceneManager.LoadScene(1);
+           SceneManager.LoadScene(Constants.scene_blackSceneTwo);
        }
     }
     private IEnumerator sendCheckForForceUpdateIE(WWW www)
@@ -229,7 +229,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
             {
                 if (RetentionManager.retentionSent)
                 {
-                    SceneManager.LoadScene(1);
+                    SceneManager.LoadScene(Constants.scene_blackSceneTwo);
                 }
             }
             else
@@ -244,7 +244,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
             print("failed to check for update");
             if (RetentionManager.retentionSent)
             {
-                SceneManager.LoadScene(1);
+                SceneManager.LoadScene(Constants.scene_blackSceneTwo);
             }
         }
     }
@@ -359,7 +359,7 @@ public class MyAnalyticsWebManager : MonoBehaviour
 
     internal void increaseShopOpened(MyAnalyticsShopOpened shopOpened)
     {
-        var www = postJson("http://game-server.example/shop-opened", shopOpened);
+        var www = postJson(Constants.shopOpenedURL, shopOpened);
         StartCoroutine(increaseShopOpenedIE(www, shopOpened));
     }
 

@@ -58,7 +58,7 @@ public class RequestForInvitationPrizeManager : MonoBehaviour
 
         if (MyAnalyticsManager.instance.Player.id.StartsWith("local"))
         {
-            string address = "http://game-server.example/request-for-invite-prize?userId=" 
+            string address = Constants.requestForInvitationPrizeURL + "?userId=" 
                     + MyAnalyticsManager.instance.Player.id 
                     + "&inviteCode=" + inviteCode 
                     + "&device-id=" + SystemInfo.deviceUniqueIdentifier 
@@ -72,7 +72,7 @@ public class RequestForInvitationPrizeManager : MonoBehaviour
         else
         {
            
-            www = new WWW("http://game-server.example/request-for-invite-prize?userId="
+            www = new WWW(Constants.requestForInvitationPrizeURL + "?userId="
                 + MyAnalyticsManager.instance.Player.id + "&inviteCode=" + inviteCode + "&version=" + Application.version);
         }
 

@@ -46,9 +46,9 @@ public class RetentionManager: MonoBehaviour {
     /// </summary>
     void loadNotSentRetentions() {
 
-        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + "retentions.dat")) {
+        if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.retentionsFileName)) {
 
-            string json = File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "retentions.dat");
+            string json = File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.retentionsFileName);
             notSentRetentions = JsonUtility.FromJson<RetentionsFile>(json).items;
         } else {
 
@@ -63,7 +63,7 @@ public class RetentionManager: MonoBehaviour {
         RetentionsFile retentionsToBeSaved = new RetentionsFile();
         retentionsToBeSaved.items = notSentRetentions;
         string json = JsonUtility.ToJson(retentionsToBeSaved);
-        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + "retentions.dat", json);
+        File.WriteAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.retentionsFileName, json);
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ public class RetentionManager: MonoBehaviour {
         retentionSent = true;
         FindObjectOfType<ProgressbarScript>().setProgress(2, false);
         if (MyAnalyticsWebManager.checkedForUpdate) {
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene(Constants.scene_blackSceneTwo);
         }
     }
 
@@ -105,7 +105,7 @@ public class RetentionManager: MonoBehaviour {
         }
         FindObjectOfType<ProgressbarScript>().setProgress(2, false);
         if (MyAnalyticsWebManager.checkedForUpdate) {
-            SceneManager.LoadScene(1);
+            SceneManager.LoadScene(Constants.scene_blackSceneTwo);
         }
     }
 

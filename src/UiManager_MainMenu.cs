@@ -113,7 +113,7 @@ public class UiManager_MainMenu : MonoBehaviour
 
             if (gotLevel == true)
             {
-                SceneManager.LoadScene(5);
+                SceneManager.LoadScene(Constants.scene_gamePlay);
             }
             else
             {
@@ -154,7 +154,7 @@ public class UiManager_MainMenu : MonoBehaviour
                 GameManager.instance.setCurrentLevelCounter(0);
                 GameData.instance.setCurrentLevel(0);
                 GameData.instance.setCurrentPack(0);
-                SceneManager.LoadScene(2);
+                SceneManager.LoadScene(Constants.scene_tutorial);
                 return;
             }
 
@@ -186,7 +186,7 @@ public class UiManager_MainMenu : MonoBehaviour
             GameManager.instance.setCurrentLevelCounter(indexOfLevel);
             GameData.instance.setCurrentLevel(playedLevelCode);
             GameData.instance.setCurrentPack(indexOfPack);
-            SceneManager.LoadScene(5);
+            SceneManager.LoadScene(Constants.scene_gamePlay);
         }
         else
         {
@@ -194,7 +194,7 @@ public class UiManager_MainMenu : MonoBehaviour
             GameManager.instance.setCurrentLevelCounter(0);
             GameData.instance.setCurrentLevel(0);
             GameData.instance.setCurrentPack(0);
-            SceneManager.LoadScene(2);
+            SceneManager.LoadScene(Constants.scene_tutorial);
         }
     }
 

@@ -423,7 +423,7 @@ public class UiManager_MainScene : MonoBehaviour
     {
       GameAnalyticsScript.instance.levelSkipped();
     
-      GameAnalyticsScript.instance.coinSpentOnHint(EconomyInitializer.instance.currentHintPack.skipLevelCost,"skip_level");
+      GameAnalyticsScript.instance.coinSpentOnHint(EconomyInitializer.instance.currentHintPack.skipLevelCost,Constants.resourceItemTypeSkipLevel);
 
       MyAnalyticsManager.instance.addPlayerHintUse(EconomyInitializer.instance.currentHintPack.skipLevelCost,"skipLevel");
       
@@ -434,10 +434,10 @@ public class UiManager_MainScene : MonoBehaviour
     GameManager.instance.goToNextLevel(LevelState.OPEN);
 
     if (GameManager.instance.checkIfPackIsCompleted())
-      SceneManager.LoadScene(3);
+      SceneManager.LoadScene(Constants.scene_menu);
     else
     {
-      SceneManager.LoadScene(5);
+      SceneManager.LoadScene(Constants.scene_gamePlay);
     }
   }
 
@@ -520,7 +520,7 @@ public class UiManager_MainScene : MonoBehaviour
     
     MyAnalyticsManager.instance.addPlayerHintUse(EconomyInitializer.instance.currentHintPack.videoHintPrice,"firstPieceCoin");
 
-    GameAnalyticsScript.instance.coinSpentOnHint(EconomyInitializer.instance.currentHintPack.videoHintPrice,"video_coin");
+    GameAnalyticsScript.instance.coinSpentOnHint(EconomyInitializer.instance.currentHintPack.videoHintPrice,Constants.resourceItemTypeVideoCoin);
     
   }
 
@@ -572,7 +572,7 @@ public class UiManager_MainScene : MonoBehaviour
 
         GameManager.instance.getStoreInstance().takeCoins(EconomyInitializer.instance.currentHintPack.coinHintPrice);
         
-        GameAnalyticsScript.instance.coinSpentOnHint(EconomyInitializer.instance.currentHintPack.coinHintPrice,"reveal_answer");
+        GameAnalyticsScript.instance.coinSpentOnHint(EconomyInitializer.instance.currentHintPack.coinHintPrice,Constants.resourceItemTypeRevealAnswer);
         
         MyAnalyticsManager.instance.addPlayerHintUse(EconomyInitializer.instance.currentHintPack.coinHintPrice,"revealAnswer");
     
@@ -672,7 +672,7 @@ public class UiManager_MainScene : MonoBehaviour
   {
     
     LastLevelManager.instance.clearLastLevel();
-    SceneManager.LoadScene(5);
+    SceneManager.LoadScene(Constants.scene_gamePlay);
   } 
 
   public void pauseMenuGotoNextLevelPressed()
@@ -684,11 +684,11 @@ public class UiManager_MainScene : MonoBehaviour
   {
     if (GameManager.instance.getPlayingLevelType() == LevelType.DAILY)
     {
-      SceneManager.LoadScene(3);
+      SceneManager.LoadScene(Constants.scene_menu);
     }
     else
     {
-      SceneManager.LoadScene(4);
+      SceneManager.LoadScene(Constants.scene_levels);
     }
   }
 
@@ -784,7 +784,7 @@ public class UiManager_MainScene : MonoBehaviour
   public void mainMenuClickedInDaily()
   {
     CoinsAmount.setDontUpdateCoinsAmount(false);
-    SceneManager.LoadScene(3);
+    SceneManager.LoadScene(Constants.scene_menu);
   }
     
   
@@ -800,15 +800,15 @@ public class UiManager_MainScene : MonoBehaviour
   {
     if (GameManager.instance.getPlayingLevelType() == LevelType.DAILY)
     {
-      SceneManager.LoadScene(3);
+      SceneManager.LoadScene(Constants.scene_menu);
     }
     else
     {
       if (GameManager.instance.checkIfPackIsCompleted())
-        SceneManager.LoadScene(3);
+        SceneManager.LoadScene(Constants.scene_menu);
       else
       {
-        SceneManager.LoadScene(5);
+        SceneManager.LoadScene(Constants.scene_gamePlay);
       }
     }
   }

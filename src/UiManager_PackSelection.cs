@@ -60,7 +60,7 @@ public class UiManager_PackSelection : MonoBehaviour
 
     public void PackPressed()
     {
-        SceneManager.LoadScene(4);
+        SceneManager.LoadScene(Constants.scene_levels);
     }
 
     /// <summary>
@@ -305,7 +305,7 @@ public class UiManager_PackSelection : MonoBehaviour
     {
         GameAnalyticsScript.instance.customEvent("continueOrPack:pack");
         GameData.instance.setCurrentPack(a);
-        SceneManager.LoadScene(4);
+        SceneManager.LoadScene(Constants.scene_levels);
     }
 
 
