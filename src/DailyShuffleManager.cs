@@ -68,8 +68,6 @@ public class DailyShuffleManager : MonoBehaviour {
     private void setGameManagerCurrentLevelAndLoadGamePlay() {
         GameManager.instance.setPlayingLevelType(LevelType.DAILY);
         GameManager.instance.setCurrentLevel(todayLevelModel.level.levelModelToLevel());
-
-        PersianCalendar cal = new PersianCalendar();
     }
 
     public DailyLevelModel getTodayLevelModel() {

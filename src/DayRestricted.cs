@@ -46,9 +46,8 @@ public class DayRestricted: VideoHintAbs {
     public override TimeSpan getTimeToWait() {
 
         DateTime now = DateTime.Now;
-        DateTime tomorrow = new DateTime(now.Year, now.Month, now.Day, 23, 59, 59, DateTimeKind.Local); ;
-        TimeSpan ts = tomorrow - DateTime.Now;
-        return ts;
+        DateTime tomorrow = new DateTime(now.Year, now.Month, now.Day, 23, 59, 59, DateTimeKind.Local);
+        return tomorrow - DateTime.Now;
     }
 
     /// <summary>

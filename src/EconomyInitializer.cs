@@ -101,9 +101,7 @@ public class EconomyInitializer : MonoBehaviour {
         if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.shopDataFileName)) {
 
             string json = File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.shopDataFileName);
-            Shop shop = JsonUtility.FromJson<Shop>(json);
-
-            currentShop = shop;
+            currentShop = JsonUtility.FromJson<Shop>(json);
         } else {
 
             currentShop = defaultShop;
@@ -147,9 +145,7 @@ public class EconomyInitializer : MonoBehaviour {
         if (File.Exists(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.hintPackDataFileName)) {
 
             string json = File.ReadAllText(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.hintPackDataFileName);
-            HintPack hintPack = JsonUtility.FromJson<HintPack>(json);
-
-            currentHintPack = hintPack;
+            currentHintPack = JsonUtility.FromJson<HintPack>(json);
         } else {
 
             currentHintPack = defaultHintPack;

@@ -27,7 +27,7 @@ public class GameData : MonoBehaviour {
 			Destroy(gameObject);
 		}
 
-		PlayerDataSC pd = loadPlayerData ();
+		loadPlayerData ();
 	}
 
 	void Start () {
@@ -71,8 +71,7 @@ public class GameData : MonoBehaviour {
 	}
 
 	public PackForSaving findPack(int packCode){
-		PackForSaving foundPack = PlayerData.packsAndLevelsInfo.Find (pa => pa.code == packCode);
-		return foundPack;
+		return PlayerData.packsAndLevelsInfo.Find (pa => pa.code == packCode);
 	}
 	public List<PackForSaving> getAllPacks(){
 		return PlayerData.packsAndLevelsInfo;
@@ -185,8 +184,7 @@ public class GameData : MonoBehaviour {
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new PlayerDataBinder();
 			using (FileStream file = File.Open(Application.persistentDataPath + Path.DirectorySeparatorChar + Constants.playerDataFileName, FileMode.Open)) {
-				PlayerDataSC loadData = (PlayerDataSC)bf.Deserialize(file);
-				playerData = loadData;
+				playerData = (PlayerDataSC)bf.Deserialize(file);
 			}
 			return playerData;
 		}

@@ -566,7 +566,7 @@ public class GameLevelManager : MonoBehaviour
 
                 // The return value is not used here. The merge itself is what matters, so the
                 // answer's letters then move as one group.
-                int newAttachCode = attachAlphabetBlocks(answer.alphabetBlocks);
+                attachAlphabetBlocks(answer.alphabetBlocks);
                 attachBlocks();
                 flashFoundAnswer(answer.alphabetBlocks);
                 uiManagerMainSceneIns.removeHintFromScreen(answer);

@@ -261,8 +261,7 @@ public class LevelsRepo : MonoBehaviour
         // Only the first character counts. An empty string throws.
         int code = findIndexWithChar(v[0]);
         // First throws if no alphabet has the code. That includes -1 for an unknown character.
-        Alphabet alpha = alphabets.Where((Alphabet a) => a.code == code).First();
-        return alpha;
+        return alphabets.Where((Alphabet a) => a.code == code).First();
     }
 
     /// <summary>

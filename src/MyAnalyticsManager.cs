@@ -82,8 +82,7 @@ public class MyAnalyticsManager : MonoBehaviour {
     public string getInviteCode()
     {
        // Falls back to "local954" when no invite code was stored.
-       string a=PlayerPrefs.GetString("inviteCode2","local954");
-        return a;
+        return PlayerPrefs.GetString("inviteCode2","local954");
     }
 
     public MyAnalyticsPlayer Player
@@ -129,8 +128,7 @@ public class MyAnalyticsManager : MonoBehaviour {
     {
         if(File.Exists(Application.persistentDataPath+Path.DirectorySeparatorChar+"myAnalyticsPlayer.json"))
         {
-            MyAnalyticsPlayer mwhu=JsonUtility.FromJson<MyAnalyticsPlayer>(File.ReadAllText(Application.persistentDataPath+Path.DirectorySeparatorChar+"myAnalyticsPlayer.json"));
-            player=mwhu;
+            player=JsonUtility.FromJson<MyAnalyticsPlayer>(File.ReadAllText(Application.persistentDataPath+Path.DirectorySeparatorChar+"myAnalyticsPlayer.json"));
 
             // An id starting with "local" means the server never confirmed the player, so creation
             // is retried. Economy initialisation runs only for server-known players.
@@ -356,8 +354,7 @@ public class MyAnalyticsManager : MonoBehaviour {
     {
         if(File.Exists(Application.persistentDataPath+Path.DirectorySeparatorChar+"levelsAnalytics.json"))
         {
-            LevelsAnalytics mwhu=JsonUtility.FromJson<LevelsAnalytics>(File.ReadAllText(Application.persistentDataPath+Path.DirectorySeparatorChar+"levelsAnalytics.json"));
-            levelsAnalyticsList=mwhu;
+            levelsAnalyticsList=JsonUtility.FromJson<LevelsAnalytics>(File.ReadAllText(Application.persistentDataPath+Path.DirectorySeparatorChar+"levelsAnalytics.json"));
         }
         else
         {

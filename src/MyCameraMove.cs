@@ -52,9 +52,6 @@ public class MyCameraMove : MonoBehaviour
             {
                 var camSize = verticalBlocksCount;
                 camSize2 = Screen.height / (circleRectTransform.rect.height * padding) * camSize;
-
-                var screenPixelRatio = (float) Screen.height / Screen.width;
-                var horizontalSize = camSize2 * screenPixelRatio;
             }
             else
             {

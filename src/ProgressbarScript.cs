@@ -25,7 +25,7 @@ public class ProgressbarScript : MonoBehaviour
 
     public void setProgress(float amount, bool isLast = false)
     {
-        var x = counter * (float) 1 / 6;
+        var x = counter / 6f;
         if (amount == 5f)
             x = 1f;
         var animParams = new Hashtable();

@@ -25,9 +25,6 @@ public class RecievingCoin : MonoBehaviour
     {
         Vector2 currentPosition = GetComponent<RectTransform>().anchoredPosition;
 
-        var coinsReachPosition = new Vector3(Screen.width / 2 - 150, Screen.height / 2 - 75, 0);
-        coinsReachPosition = new Vector3(Screen.width * 0.369692f, Screen.height * 0.44390625f, 0);
-
         var animParams = new Hashtable();
         animParams.Add("islocal", true);
         animParams.Add("time", 0.8f);

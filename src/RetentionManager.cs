@@ -125,8 +125,7 @@ public class RetentionManager: MonoBehaviour {
             WWW www = new WWW($"{Constants.notSentRetentionsURL}?userId=" + MyAnalyticsManager.instance.Player.id + "&date=" + notSentRetention.ToString("yyyy/MM/dd HH:mm:ss") + "&version=" + Application.version);
             StartCoroutine(sendNotSentRetentionsIE(www, notSentRetention));
 
-            string retTemp = notSentRetention.ToString("yyyy/MM/dd HH:mm:ss");
-            print("not sent ret " + retTemp);
+            print("not sent ret " + notSentRetention.ToString("yyyy/MM/dd HH:mm:ss"));
         }
     }
 

@@ -224,13 +224,13 @@ public class UiManager_MainMenu : MonoBehaviour
     {
         // The returned state is not used. The icons are redrawn from SettingManager so they always
         // match the stored setting.
-        bool isMusicOn = SettingManager.instance.switchMusic();
+        SettingManager.instance.switchMusic();
         setSettingButtons();
     }
 
     public void sfxClickedInSetting()
     {
-        bool isSfxOn = SettingManager.instance.switchSfx();
+        SettingManager.instance.switchSfx();
         setSettingButtons();
     }
 

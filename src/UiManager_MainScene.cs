@@ -853,15 +853,14 @@ public class UiManager_MainScene : MonoBehaviour
     
     public void musicClickedInSetting()
     {
-      
-      bool flag=   SettingManager.instance.switchMusic();
+      SettingManager.instance.switchMusic();
       setSettingButtons();
 
     }
     
     public void sfxClickedInSetting()
     {
-      bool flag =  SettingManager.instance.switchSfx();
+      SettingManager.instance.switchSfx();
       setSettingButtons();
 
     }

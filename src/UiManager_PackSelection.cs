@@ -189,9 +189,7 @@ public class UiManager_PackSelection : MonoBehaviour
     {
         GameData.instance.setCurrentPack(packIndex);
         GameManager.instance.setCurrentLevelCounter(0);
-        var newLevel = GameManager.instance.game.packs[packIndex].levels[0];
-        var levelCode = newLevel.levelCode;
-        GameData.instance.setCurrentLevel(levelCode);
+        GameData.instance.setCurrentLevel(GameManager.instance.game.packs[packIndex].levels[0].levelCode);
         var pack = LevelsRepo.instance.currentGame.packs[packIndex];
         GameManager.instance.getStoreInstance().buyPuzzlePackWithRealMoney(
             pack.itemId, "puzzlePack|" + pack.price + "|buy_puzzle_pack|0",
@@ -243,9 +241,7 @@ public class UiManager_PackSelection : MonoBehaviour
         GameManager.instance.scrollValueInMainMenu = 1;
         GameData.instance.setCurrentPack(clickedPackForPurchase);
         GameManager.instance.setCurrentLevelCounter(0);
-        var newLevel = GameManager.instance.game.packs[clickedPackForPurchase].levels[0];
-        var levelCode = newLevel.levelCode;
-        GameData.instance.setCurrentLevel(levelCode);
+        GameData.instance.setCurrentLevel(GameManager.instance.game.packs[clickedPackForPurchase].levels[0].levelCode);
         GameManager.instance.openNextLevel();
     }
 
@@ -350,7 +346,6 @@ public class UiManager_PackSelection : MonoBehaviour
             }
             else if (nextPack.state == PackState.REAL_MONEY)
             {
-                nextPackNeedsRealMoneyPanel.SetActive(true);
                 nextPackNeedsRealMoneyPanel.SetActive(true);
                 nextPackNeedsRealMoneyPanel.transform.GetChild(2).GetChild(1).GetComponent<UPersian.Components.RtlText>()
                         .text = GameManager.instance.completedPack.packName + " کامل شد!";
