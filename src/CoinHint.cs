@@ -3,9 +3,9 @@ using UnityEngine;
 
 public class CoinHint: Hint {
 
-    public CoinHint(Answer answer, List<HintBlockGroup> hintBlockListList) {
+    public CoinHint(Answer answer, List<HintBlockGroup> hintBlockGroupList) {
         Answer = answer;
-        HintBlockGroupList = hintBlockListList;
+        HintBlockGroupList = hintBlockGroupList;
     }
 
     public override bool canUseHint() {

@@ -19,11 +19,11 @@ public class CoinsAmount : MonoBehaviour {
     }
 
     /// <summary>
-    /// mines is subtracted only from the shown number. For example, a balance of 100 with mines 30
+    /// minus is subtracted only from the shown number. For example, a balance of 100 with minus 30
     /// shows 70.
     /// </summary>
-    public void setCoinsAmount(int mines = 0) {
-        GetComponent<Text>().text = (GameManager.instance.getStoreInstance().getCoinsAmount() - mines) + string.Empty;
+    public void setCoinsAmount(int minus = 0) {
+        GetComponent<Text>().text = (GameManager.instance.getStoreInstance().getCoinsAmount() - minus) + string.Empty;
 
     }
 

@@ -46,8 +46,8 @@ public class DayRestricted: VideoHintAbs {
     public override TimeSpan getTimeToWait() {
 
         DateTime now = DateTime.Now;
-        DateTime tomorrow = new DateTime(now.Year, now.Month, now.Day, 23, 59, 59, DateTimeKind.Local);
-        return tomorrow - DateTime.Now;
+        DateTime endOfToday = new DateTime(now.Year, now.Month, now.Day, 23, 59, 59, DateTimeKind.Local);
+        return endOfToday - DateTime.Now;
     }
 
     /// <summary>

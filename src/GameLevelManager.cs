@@ -274,30 +274,30 @@ public class GameLevelManager : MonoBehaviour
     /// </summary>
     private void setAttachedBlocksSortingLayer(List<Block> blocks, string sortingLayer)
     {
-        foreach (Block Block in blocks)
+        foreach (Block block in blocks)
         {
-            Block.GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
+            block.GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
 
-            Block.gameObject.transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
-            Block.gameObject.transform.GetChild(2).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
-            Block.gameObject.transform.GetChild(3).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
-            Block.gameObject.transform.GetChild(4).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
+            block.gameObject.transform.GetChild(1).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
+            block.gameObject.transform.GetChild(2).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
+            block.gameObject.transform.GetChild(3).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
+            block.gameObject.transform.GetChild(4).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
 
-            Block.gameObject.transform.GetChild(6).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
+            block.gameObject.transform.GetChild(6).GetComponent<SpriteRenderer>().sortingLayerName = sortingLayer;
 
             if (sortingLayer.Equals("PickedBlock"))
             {
                 // Play is only called when the system is not already playing, so each drag-move
                 // frame does not restart the particles.
-                if (!Block.gameObject.transform.GetChild(8).GetComponent<ParticleSystem>().isPlaying)
-                    Block.gameObject.transform.GetChild(8).GetComponent<ParticleSystem>().Play();
-                Block.gameObject.transform.GetChild(7).gameObject.SetActive(true);
+                if (!block.gameObject.transform.GetChild(8).GetComponent<ParticleSystem>().isPlaying)
+                    block.gameObject.transform.GetChild(8).GetComponent<ParticleSystem>().Play();
+                block.gameObject.transform.GetChild(7).gameObject.SetActive(true);
             }
             else
             {
-                Block.gameObject.transform.GetChild(8).GetComponent<ParticleSystem>().Stop();
+                block.gameObject.transform.GetChild(8).GetComponent<ParticleSystem>().Stop();
 
-                Block.gameObject.transform.GetChild(7).gameObject.SetActive(false);
+                block.gameObject.transform.GetChild(7).gameObject.SetActive(false);
             }
 
 
@@ -649,29 +649,29 @@ public class GameLevelManager : MonoBehaviour
     /// </summary>
     void createListOfEncouragings()
     {
-        int levelBlockNumber = GameManager.instance.getCurrentLevel().levelAnswers.Count;
+        int answersCount = GameManager.instance.getCurrentLevel().levelAnswers.Count;
         encouragingList = new List<int>();
-        if (levelBlockNumber <= 5)
+        if (answersCount <= 5)
         {
             int rand = Random.Range(0, 2);
-            encouragingList.Add(levelBlockNumber / 2 + rand);
+            encouragingList.Add(answersCount / 2 + rand);
         }
         else
-        if (levelBlockNumber <= 8)
+        if (answersCount <= 8)
         {
             int rand = Random.Range(0, 2);
-            encouragingList.Add(levelBlockNumber / 3 + rand);
+            encouragingList.Add(answersCount / 3 + rand);
             rand = Random.Range(0, 2);
-            encouragingList.Add(levelBlockNumber * 2 / 3 + rand);
+            encouragingList.Add(answersCount * 2 / 3 + rand);
         }
         else
         {
             int rand = Random.Range(0, 2);
-            encouragingList.Add(levelBlockNumber / 4 + rand);
+            encouragingList.Add(answersCount / 4 + rand);
             rand = Random.Range(0, 2);
-            encouragingList.Add(levelBlockNumber * 2 / 4 + rand);
+            encouragingList.Add(answersCount * 2 / 4 + rand);
             rand = Random.Range(0, 2);
-            encouragingList.Add(levelBlockNumber * 3 / 4 + rand);
+            encouragingList.Add(answersCount * 3 / 4 + rand);
         }
 
 
@@ -682,10 +682,10 @@ public class GameLevelManager : MonoBehaviour
         if (GameManager.instance.isTutorialBeingPlayed())
             return false;
 
-        int solvedLevelNumber = GameManager.instance.getCurrentLevel().levelAnswers.Where(an => an.isFound == true).Count();
+        int foundAnswersCount = GameManager.instance.getCurrentLevel().levelAnswers.Where(an => an.isFound == true).Count();
         // The + 1 counts the answer being found now, which checkAnswers marks isFound only after
         // this call.
-        return encouragingList.Contains(solvedLevelNumber + 1);
+        return encouragingList.Contains(foundAnswersCount + 1);
     }
 
 
@@ -799,7 +799,7 @@ public class GameLevelManager : MonoBehaviour
     /// Walks one cell at a time from blockToCheck in the given sign and axis until a cell is empty.
     /// Matching uses exact float equality, so positions must sit on whole cells.
     /// </summary>
-    List<Block> findBlocksOnLeftOrRightOrDownOrUp(int plusOrMines, Answer.Direction direction, Block blockToCheck)
+    List<Block> findBlocksOnLeftOrRightOrDownOrUp(int plusOrMinus, Answer.Direction direction, Block blockToCheck)
     {
         List<Block> blocksAround = new List<Block>();
 
@@ -809,7 +809,7 @@ public class GameLevelManager : MonoBehaviour
             float y = blockToCheck.alphabetBlock.position.y;
             while (true)
             {
-                x += plusOrMines;
+                x += plusOrMinus;
                 Block b = getBlocks().Find(bl => bl.alphabetBlock.position.y == y && bl.alphabetBlock.position.x == x);
                 if (b != null)
                 {
@@ -827,7 +827,7 @@ public class GameLevelManager : MonoBehaviour
             float y = blockToCheck.alphabetBlock.position.y;
             while (true)
             {
-                y += plusOrMines;
+                y += plusOrMinus;
                 Block b = getBlocks().Find(bl => bl.alphabetBlock.position.y == y && bl.alphabetBlock.position.x == x);
                 if (b != null)
                 {

@@ -103,13 +103,13 @@ public class HintHandler {
 
             List<Block> blocksToHint = allBlocks.Where(b => b.alphabetBlock.attachCode == attachCode && blockCodesInAnswer.Contains(b.alphabetBlock.blockCode)).ToList();
 
-            List<Block> blocksToHint2 = new List<Block>();
+            List<Block> sortedBlocksToHint = new List<Block>();
             foreach (Block item in blocksToHint) {
                 Block sortedBlock = allBlocks.Find(bb => {
                     return bb.alphabetBlock.blockCode == answerToHint.alphabetBlocks[counter].blockCode;
                 });
                 if (sortedBlock != null) {
-                    blocksToHint2.Add(sortedBlock);
+                    sortedBlocksToHint.Add(sortedBlock);
                 }
                 counter++;
             }
@@ -117,7 +117,7 @@ public class HintHandler {
             List<HintBlock> hintBlockList = new List<HintBlock>();
 
             HintBlockGroup hbg = new HintBlockGroup();
-            foreach (Block bl in blocksToHint2) {
+            foreach (Block bl in sortedBlocksToHint) {
                 HintBlock hintBlock = new HintBlock(bl.alphabetBlock.blockCode, bl.alphabetBlock.alphabet.sprite, Color.white, hbg);
                 hintBlockList.Add(hintBlock);
             }

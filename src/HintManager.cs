@@ -25,15 +25,15 @@ public class HintManager : MonoBehaviour {
 
     internal List<List<Block>> getShowingHintBlocks(Answer answerToHint, List<Block> allBlocks) {
         List<List<Block>> wordLists = new List<List<Block>>();
-        List<int> detachOrders = new List<int>();
+        List<int> attachCodesAdded = new List<int>();
         List<int> blockCodesInAnswer = answerToHint.alphabetBlocks.Select(b => b.blockCode).ToList();
         foreach (AlphabetBlock ab in answerToHint.alphabetBlocks) {
-            int attachOrder = ab.attachCode;
-            if (!detachOrders.Contains(attachOrder)) {
-                detachOrders.Add(attachOrder);
+            int attachCode = ab.attachCode;
+            if (!attachCodesAdded.Contains(attachCode)) {
+                attachCodesAdded.Add(attachCode);
                 // One list per distinct attachCode, in first-seen order, holding only this
                 // answer's blocks, in reverse of their order in allBlocks.
-                List<Block> wordList = allBlocks.Where(b => b.alphabetBlock.attachCode == attachOrder && blockCodesInAnswer.Contains(b.alphabetBlock.blockCode)).Reverse().ToList();
+                List<Block> wordList = allBlocks.Where(b => b.alphabetBlock.attachCode == attachCode && blockCodesInAnswer.Contains(b.alphabetBlock.blockCode)).Reverse().ToList();
                 wordLists.Add(wordList);
             }
         }

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 [Serializable]
 public class HintPack {
 
-    public HintPack(long id, string name, int maxUseInLevel, int maxUseInDay, int maxUseInTime, int videoHintPrice, int coinHintPrice, int timeToWait, int levelSolvePrize, int skipLevelCost, int initialCoins, int canUseHintAfterFinishingVideoHint, string type, List<PackForPackSelection> purchaseablePuzzlePacks, float hintButtonWaitingTime1, float hintButtonWaitingTime2) {
+    public HintPack(long id, string name, int maxUseInLevel, int maxUseInDay, int maxUseInTime, int videoHintPrice, int coinHintPrice, int timeToWait, int levelSolvePrize, int skipLevelCost, int initialCoins, int canUseHintAfterFinishingVideoHint, string type, List<PackForPackSelection> packsAfterSolvingPrevPack, float hintButtonWaitingTime1, float hintButtonWaitingTime2) {
         this.id = id;
         this.name = name;
         this.maxUseInLevel = maxUseInLevel;
@@ -28,8 +28,7 @@ public class HintPack {
         this.type = type;
         this.hintButtonWaitingTime1 = hintButtonWaitingTime1;
         this.hintButtonWaitingTime2 = hintButtonWaitingTime2;
-        // The constructor parameter and the field use different names.
-        this.packsAfterSolvingPrevPack = purchaseablePuzzlePacks;
+        this.packsAfterSolvingPrevPack = packsAfterSolvingPrevPack;
     }
 
     public long id;

@@ -115,22 +115,22 @@ public class LevelGenerator : MonoBehaviour
         {
             if (answer.direction == Answer.Direction.Horizontal)
             {
-                int ymax = answer.alphabetBlocks.Count / 2;
+                int xMax = answer.alphabetBlocks.Count / 2;
                 for (int i = 0; i < answer.alphabetBlocks.Count; i++)
                 {
-                    answer.alphabetBlocks[i].initialPosition = new Vector2(ymax, 0);
+                    answer.alphabetBlocks[i].initialPosition = new Vector2(xMax, 0);
 
-                    ymax = ymax - 1;
+                    xMax = xMax - 1;
                 }
             }
             else
             {
-                int xMax = answer.alphabetBlocks.Count / 2;
+                int yMax = answer.alphabetBlocks.Count / 2;
                 for (int i = 0; i < answer.alphabetBlocks.Count; i++)
                 {
-                    answer.alphabetBlocks[i].initialPosition = new Vector2(0, xMax);
+                    answer.alphabetBlocks[i].initialPosition = new Vector2(0, yMax);
 
-                    xMax = xMax - 1;
+                    yMax = yMax - 1;
                 }
             }
         }

@@ -62,13 +62,13 @@ public class LevelsRepo : MonoBehaviour
 
         TextAsset text = (TextAsset)Resources.Load(constantAddress);
         string data = text.text;
-        GameModel gameFromServer = JsonUtility.FromJson<GameModel>(data);
-        foreach (PackModel packFromServer in gameFromServer.packs)
+        GameModel defaultGameModel = JsonUtility.FromJson<GameModel>(data);
+        foreach (PackModel defaultPack in defaultGameModel.packs)
         {
             // The first level of every pack is opened so each pack has a playable start.
-            packFromServer.levels[0].state = LevelState.OPEN;
+            defaultPack.levels[0].state = LevelState.OPEN;
         }
-        this.defaultGame = convertGameModelToSarenakhGame(gameFromServer);
+        this.defaultGame = convertGameModelToSarenakhGame(defaultGameModel);
 
     }
 

@@ -322,10 +322,10 @@ public class MyAnalyticsManager : MonoBehaviour {
             return;
         }
 
-        int x1;
-        bool isId =int.TryParse(player.id,out x1);
+        int numericId;
+        bool isId =int.TryParse(player.id,out numericId);
        
-        if(isId && x1!=0)
+        if(isId && numericId!=0)
         {
             errorsSent+=1;
             MyAnalyticsWebManager.instance.sendErrorReportToServer(text,player.id);

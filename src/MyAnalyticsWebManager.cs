@@ -47,13 +47,13 @@ public class MyAnalyticsWebManager : MonoBehaviour
         {
             if (!www.text.Equals(string.Empty))
             {
-                MyAnalyticsPlayer temp = JsonUtility.FromJson<MyAnalyticsPlayer>(www.text);
-                player.id = temp.id;
-                player.group = temp.group;
+                MyAnalyticsPlayer receivedPlayer = JsonUtility.FromJson<MyAnalyticsPlayer>(www.text);
+                player.id = receivedPlayer.id;
+                player.group = receivedPlayer.group;
                 GetComponent<MyAnalyticsManager>().Player = player;
 
-                InviteCodeHelperClass iHelper = JsonUtility.FromJson<InviteCodeHelperClass>(www.text);
-                GetComponent<MyAnalyticsManager>().setInviteCode(iHelper.inviteCode);
+                InviteCodeHelperClass inviteCodeObj = JsonUtility.FromJson<InviteCodeHelperClass>(www.text);
+                GetComponent<MyAnalyticsManager>().setInviteCode(inviteCodeObj.inviteCode);
             }
         }
         else
@@ -257,10 +257,10 @@ public class MyAnalyticsWebManager : MonoBehaviour
         //url is either Constants.addLevelStardedURL or Constants.addLevelSolvedURL
         WWW www = new WWW(url + "?levelCode=" + currentLevelCode + "&userId=" +
                           MyAnalyticsManager.instance.Player.id + "&version=" + Application.version);
-        StartCoroutine(sendLevelsTimesStartedIE(www, url, currentLevelCode));
+        StartCoroutine(sendLevelsTimesStartedOrSolvedIE(www, url, currentLevelCode));
     }
 
-    private IEnumerator sendLevelsTimesStartedIE(WWW www, string url, int levelCode)
+    private IEnumerator sendLevelsTimesStartedOrSolvedIE(WWW www, string url, int levelCode)
     {
         yield return www;
 

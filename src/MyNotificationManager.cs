@@ -41,10 +41,10 @@ public class MyNotificationManager : MonoBehaviour
 
     private void createNotifForDayAndWeek()
     {
-        System.TimeSpan oneMonth = new System.TimeSpan(1, 0, 0, 0);
-        System.TimeSpan oneYear = new System.TimeSpan(7, 0, 0, 0);
+        System.TimeSpan oneDay = new System.TimeSpan(1, 0, 0, 0);
+        System.TimeSpan oneWeek = new System.TimeSpan(7, 0, 0, 0);
 
-        foreach (System.TimeSpan span in new[] { oneMonth, oneYear })
+        foreach (System.TimeSpan span in new[] { oneDay, oneWeek })
             LocalNotification.SendNotification(span, "سرنخ", "پازلا منتظرن، بیا حلشون کن!", Color.black, true,
                 false, true, "app_icon");
     }

@@ -25,12 +25,12 @@ public class ProgressbarScript : MonoBehaviour
 
     public void setProgress(float amount, bool isLast = false)
     {
-        var x = counter / 6f;
+        var targetAmount = counter / 6f;
         if (amount == 5f)
-            x = 1f;
+            targetAmount = 1f;
         var animParams = new Hashtable();
         animParams.Add("from", currentAmount);
-        animParams.Add("to", x);
+        animParams.Add("to", targetAmount);
         animParams.Add("time", 1f);
         animParams.Add("onupdatetarget", gameObject);
         animParams.Add("onupdate", "updateOfProgressbar");

@@ -287,13 +287,13 @@ public class UiManager_MainScene : MonoBehaviour
     }
     hintButtonTutorial.SetActive(false);
     
-    bool canUseVidOrCoin,canUseCoin,canUseCoinInsteadOfVideo;
+    bool canUseVideo,canUseCoin,canUseCoinInsteadOfVideo;
     
-    HintHandler.getInstace().canUseHint(out canUseVidOrCoin, out canUseCoin, out canUseCoinInsteadOfVideo);
+    HintHandler.getInstace().canUseHint(out canUseVideo, out canUseCoin, out canUseCoinInsteadOfVideo);
 
     int remainingFreeHelp = EconomyInitializer.instance .videoHint.getRemaining();
     
-    videoHintButton.interactable = canUseVidOrCoin;
+    videoHintButton.interactable = canUseVideo;
     
     coinHintButton.interactable = canUseCoin;
     
@@ -323,7 +323,7 @@ public class UiManager_MainScene : MonoBehaviour
       {
         useCoinInsteadOfVideoButton.SetActive(false);
         videoHintButton.gameObject.SetActive(true);
-        if (VideoAdManager.instance.isVideoAdReady() && canUseVidOrCoin)
+        if (VideoAdManager.instance.isVideoAdReady() && canUseVideo)
         {
           videoHintButton.interactable = true;
           videoHintButton.transform.GetChild(0).GetComponent<Text>().color = Color.white;
@@ -375,14 +375,14 @@ public class UiManager_MainScene : MonoBehaviour
   
   public bool showRateUsIfNeeded()
   {
-    int levelCodeToShow = 17 ,levelCodeToShow2 = 29 , levelCodeToShow3 = 17 , levelCodeToShow4 = 29;
+    int firstTriggerLevelCode = 17 ,secondTriggerLevelCode = 29 , firstLevelCodeToShow = 17 , secondLevelCodeToShow = 29;
     
     foreach (Pack pack in GameManager.instance.game.packs)
     {
       for (int i = 0; i < pack.levels.Count; i++)
       {
-        if(pack.levels[i].levelCode == levelCodeToShow && i + 1 < pack.levels.Count)
-          levelCodeToShow3 = pack.levels[i+1].levelCode;
+        if(pack.levels[i].levelCode == firstTriggerLevelCode && i + 1 < pack.levels.Count)
+          firstLevelCodeToShow = pack.levels[i+1].levelCode;
       }
     }
     
@@ -390,15 +390,15 @@ public class UiManager_MainScene : MonoBehaviour
     {
       for (int i = 0; i < pack.levels.Count; i++)
       {
-        if(pack.levels[i].levelCode == levelCodeToShow2 && i + 1 < pack.levels.Count)
-          levelCodeToShow4 = pack.levels[i+1].levelCode;
+        if(pack.levels[i].levelCode == secondTriggerLevelCode && i + 1 < pack.levels.Count)
+          secondLevelCodeToShow = pack.levels[i+1].levelCode;
       }
     }
     
     
     
-    if(GameManager.instance.getCurrentLevelCode()==levelCodeToShow3 ||
-       GameManager.instance.getCurrentLevelCode()==levelCodeToShow4||
+    if(GameManager.instance.getCurrentLevelCode()==firstLevelCodeToShow ||
+       GameManager.instance.getCurrentLevelCode()==secondLevelCodeToShow||
        (GameManager.instance.getCurrentPack() == 1 &&GameManager.instance.getCurrentLevelCounter()== 1))
     {
       GameManager.instance.showRateUsPanel(GameManager.instance.getCurrentLevelCode());
@@ -646,15 +646,15 @@ public class UiManager_MainScene : MonoBehaviour
         continue;
       foreach (HintBlock hintBlock in item.HintBlocks)
       {
-        Block bb = allBlocks.Find(b => b.alphabetBlock.blockCode == hintBlock.BlockCode);
+        Block block = allBlocks.Find(b => b.alphabetBlock.blockCode == hintBlock.BlockCode);
 
-        if (bb != null)
+        if (block != null)
         {
-          hintedBlocks.Add(bb);
+          hintedBlocks.Add(block);
 
           GameObject hintLight = Instantiate(hintLightPrefab);
 
-          hintLight.GetComponent<HintLightScript>().moveHintLightToBlock(bb, hintBlock.HintBlockTransform.position,bb.transform.position);
+          hintLight.GetComponent<HintLightScript>().moveHintLightToBlock(block, hintBlock.HintBlockTransform.position,block.transform.position);
           
           yield return new WaitForSeconds(0.2f);
         }

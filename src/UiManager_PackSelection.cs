@@ -200,10 +200,10 @@ public class UiManager_PackSelection : MonoBehaviour
     /// <summary>
     /// Stores the index for buyPurchasablePack, which the confirmation panel triggers later.
     /// </summary>
-    void purchasablePackClicked(int a, string packName, int cost)
+    void purchasablePackClicked(int packIndex, string packName, int cost)
     {
-        clickedPackForPurchase = a;
-        if (!GameManager.instance.hasEnoughCoin(LevelsRepo.instance.currentGame.packs[a].price))
+        clickedPackForPurchase = packIndex;
+        if (!GameManager.instance.hasEnoughCoin(LevelsRepo.instance.currentGame.packs[packIndex].price))
         {
             notEnoughCoinsPanel.SetActive(true);
             return;
@@ -297,10 +297,10 @@ public class UiManager_PackSelection : MonoBehaviour
         return pack.levels.Count(l => l.state == LevelState.SOLVED);
     }
 
-    public void packClicked(int a)
+    public void packClicked(int packIndex)
     {
         GameAnalyticsScript.instance.customEvent("continueOrPack:pack");
-        GameData.instance.setCurrentPack(a);
+        GameData.instance.setCurrentPack(packIndex);
         SceneManager.LoadScene(Constants.scene_levels);
     }
 

@@ -21,15 +21,15 @@ public class VideoHint : Hint {
     }
 
     public override bool canUseHint() {
-        bool isAnyBlockGroupLeft = true;
+        bool allBlockGroupsShown = true;
         foreach (HintBlockGroup item in HintBlockGroupList) {
             if (item.Show == false) {
-                isAnyBlockGroupLeft = false;
+                allBlockGroupsShown = false;
                 break;
             }
         }
 
-        if (isAnyBlockGroupLeft)
+        if (allBlockGroupsShown)
             return false;
         else
             return true;
